@@ -1,0 +1,9 @@
+using SysProp = SYS_Library.CSystemProp;
+using SYS_Library;
+
+namespace CallMode
+{
+    class protocol
+    {
+    }
+}

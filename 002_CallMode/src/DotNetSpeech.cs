@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace DotNetSpeech
+{
+    [ComImport, Guid("269316D8-57BD-11D2-9EEE-00C04F797396"), TypeIdentifier]
+    public interface ISpeechVoice
+    {
+        int Rate { [DispId(5)] get; [param: In] [DispId(5)] set; }
+        int Volume { [DispId(6)] get; [param: In] [DispId(6)] set; }
+
+        [DispId(12)]
+        int Speak([In, MarshalAs(UnmanagedType.BStr)] string Text, [In] SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.SVSFDefault);
+    }
+
+    [TypeIdentifier("c866ca3a-32f7-11d2-9602-00c04f8ee628", "DotNetSpeech.SpeechVoiceSpeakFlags")]
+    public enum SpeechVoiceSpeakFlags
+    {
+        SVSFDefault = 0,
+        SVSFlagsAsync = 1,
+        SVSFPurgeBeforeSpeak = 2,
+        SVSFIsFilename = 4,
+        SVSFIsXML = 8,
+        SVSFIsNotXML = 0x10,
+        SVSFPersistXML = 0x20,
+        SVSFNLPSpeakPunc = 0x40,
+        SVSFNLPMask = 0x40,
+        SVSFVoiceMask = 0x7f,
+        SVSFUnusedFlags = -128
+    }
+}

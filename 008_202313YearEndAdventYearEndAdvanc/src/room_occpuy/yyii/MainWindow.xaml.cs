@@ -1,0 +1,276 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Resources;
+using System.Windows;
+using System.Text;
+using System.Runtime.InteropServices;
+using System.Diagnostics;
+using System.Threading;
+using System.Windows.Threading;
+using System.Windows.Controls;
+using System.Linq;
+
+namespace Restore
+{
+    public static class ResPacker
+    {
+        /// <summary>
+        /// 把objList列表中保存的资源数据，保存到指定的资源包文件中
+        /// </summary>
+        /// <param name="objCollection"></param>
+        /// <param name="targetFilePath"></param>
+        /// <param name="overwrite"></param>
+        public static void Pack(IDictionary<string, object> objCollection, string targetFilePath = "MyRes.bpck", bool overwrite = true)
+        {
+            if (overwrite)
+            {//如果fileName指定的文件已经存在,则删除之
+                File.Delete(targetFilePath);
+            }
+            using (ResourceWriter resourceWriter = new ResourceWriter(targetFilePath))
+            {//新建资源文件
+                foreach (var keyValuePairs in objCollection)
+                {
+                    resourceWriter.AddResource("_" + keyValuePairs.Key, keyValuePairs.Value);
+                }
+                resourceWriter.Generate();  // 使该资源文件有效
+                resourceWriter.Close();
+            }
+        }
+
+        /// <summary>
+        /// 读取指定资源文件中所有键值对
+        /// </summary>
+        /// <param name="targetFilePath"></param>
+        /// <returns></returns>
+        public static Dictionary<string, object> GetAllResources(string targetFilePath = "MyRes.bpck")
+        {
+            var allResources = new Dictionary<string, object>();
+            using (ResourceReader resourceReader = new ResourceReader(targetFilePath))
+            {
+                foreach (DictionaryEntry item in resourceReader)
+                {
+                    allResources.Add(((string)item.Key).Substring(1), item.Value);    // 加1是Pack函数里添加的“_”
+                }
+            }
+
+
+            return allResources;
+        }
+
+        /// <summary>
+        /// 获得指定Key的值
+        /// </summary>
+        /// <param name="resName"></param>
+        /// <param name="targetFilePath"></param>
+        /// <returns></returns>
+        public static object SearchResource(string resName, string targetFilePath = "MyRes.bpck")
+        {
+            object objFound = null;
+            using (ResourceReader resourceReader = new ResourceReader(targetFilePath))
+            {
+                foreach (DictionaryEntry item in resourceReader)
+                {
+                    if ((string)item.Key == "_" + resName)
+                    {
+                        objFound = item.Value;
+                        break;
+                    }
+                }
+            }
+            return objFound;
+        }
+    }
+
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        [DllImport("kernel32")]
+        private static extern long WritePrivateProfileString(string section, string key, string val, string settingIniPath);
+
+        [DllImport("kernel32")]
+        private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string settingIniPath);
+
+        private List<String> m_listFileName;
+        private string m_strModlePath;
+        private string m_strBackFile;
+        private string m_strDBFileName;
+        //1.0没用
+        private string m_strLanguage = "";
+        private Dictionary<string, object> m_dicRcv;
+        private int m_nIndex;
+        private DispatcherTimer m_dtGetDataTimer;
+        
+        public MainWindow()
+        {
+            InitializeComponent();
+
+            m_listFileName = new List<string>();
+            m_nIndex = 0;
+            m_dtGetDataTimer = new DispatcherTimer();
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
+        }
+        public void SetRestoreConfig(string[] szConfig)
+        {
+            //	更新系统配置
+            //	< modepath >还原的目标路径 </ modepath>
+		    //	<packfile>备份打包文件的完整文件名</ packfile>
+
+            string strSettingIni = string.Format("{0}\\CallManageSYS.ini", Directory.GetCurrentDirectory());
+
+            StringBuilder sbStr = new StringBuilder();
+            if (szConfig.Length != 2)
+            {//防止输入异常
+                szConfig = new string[2];
+                //指定读取modepath
+                GetPrivateProfileString("restore", "modepath", "", sbStr, 200, strSettingIni);
+                if ("" == sbStr.ToString()) { return; }
+
+                szConfig[0] = sbStr.ToString();
+
+                //指定读取packfile
+                GetPrivateProfileString("restore", "packfile", "", sbStr, 200, strSettingIni);
+                if ("" == sbStr.ToString()) { return; }
+
+                szConfig[1] = sbStr.ToString();
+            }
+            //指定读取language语言
+            GetPrivateProfileString("language", "type", "", sbStr, 200, strSettingIni);
+            string strLanguage = sbStr.ToString();
+            if ("0" == strLanguage)//中文
+            {
+                this.Title = "还原系统";
+            }
+            else if ("1" == strLanguage)//英文
+            {
+                this.Title = "Restore";
+            }
+            m_strLanguage = strLanguage;
+            //退出服务程序
+            KillProcess("CallManageSYS");
+            Thread.Sleep(1000);
+
+            m_strModlePath = szConfig[0];
+            m_strBackFile = szConfig[1];
+
+            m_dicRcv = ResPacker.GetAllResources(m_strBackFile);
+            foreach (string key in m_dicRcv.Keys)
+            {
+                m_listFileName.Add(key);
+                if (key.IndexOf(".mdb") > 0)
+                {
+                    m_strDBFileName = key;
+                }
+            }
+
+
+            m_dtGetDataTimer.Tick += new EventHandler(this.TimerTick);
+            m_dtGetDataTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);
+            m_dtGetDataTimer.Start();
+            m_nIndex = 0;
+
+
+        }
+        private void RestoreSysFile(string strKey)
+        {
+            try
+            {
+                
+                if ("" != strKey)
+                {
+
+                    string strCurWriteFile = m_strModlePath + "\\" + strKey;
+                    
+                    object objVal = m_dicRcv[strKey];
+
+
+
+                    Stream st = objVal as Stream;
+                    if (st == null) { return; }
+
+                    //将流读入到字节数组中
+                    Byte[] byts = new Byte[st.Length];
+                    st.Read(byts, 0, byts.Length);
+
+                    //将字节数组中的每一个元素按照指定的路径写入磁盘
+                    FileStream fsWriteFile = new FileStream(strCurWriteFile, FileMode.Create);
+                    BinaryWriter bWrite = new BinaryWriter(fsWriteFile);
+                    bWrite.Write(byts);
+                    bWrite.Close();
+                    fsWriteFile.Close();
+                }
+            
+            
+            
+            }
+            catch (Exception e)
+            {
+            }
+        }
+        private void UpdateSysDBFileName()
+        {
+            // 更新系统配置   更新mdb目标路径 CallManageSYS.ini
+            // keyDB = "accessfilename"
+            // DB Path = "D:\callmanagesys\CallManageSYS.mdb"
+            string strSettingIni = m_strModlePath + "\\CallManageSYS.ini";
+            string strDBName="";
+            if ("" != m_strDBFileName)
+            {
+                strDBName = m_strModlePath + "\\" + m_strDBFileName;
+
+                
+
+            }
+            else {
+                m_strDBFileName = m_strModlePath+"CallManageSYS.mdb";
+            
+            }
+
+            WritePrivateProfileString("db", "accessfilename", strDBName, strSettingIni);
+            
+        }
+        private void TimerTick(object sender, EventArgs e)
+        {           
+            
+            
+            if (m_nIndex < m_listFileName.Count)
+            {
+
+                
+                RestoreSysFile(m_listFileName[m_nIndex]);
+                listBoxFile.Items.Add(m_listFileName[m_nIndex]);
+                ++m_nIndex;
+                return;
+
+            }
+            else
+            {
+                string strInfo = "Restore OK...";
+
+                listBoxFile.Items.Add(strInfo);
+
+                // 设置系统参数mdb路径
+                UpdateSysDBFileName();
+                m_dtGetDataTimer.Stop();
+            }
+        }
+        /// <summary>
+        /// 根据进程名称来杀进程
+        /// </summary>
+        /// <param name="processName"></param>
+        private void KillProcess(string processName)
+        {
+            Process[] myproc = Process.GetProcesses();
+            foreach (Process item in myproc)
+            {
+                if (item.ProcessName == processName)
+                {
+                    item.Kill();
+                }
+            }
+        }
+    }
+}
