@@ -256,7 +256,7 @@ namespace ReportSummary
             try
             {
                 IWorkbook workbook = new HSSFWorkbook();
-                using (ISheet sheet = workbook.CreateSheet())
+                ISheet sheet = workbook.CreateSheet();
                 {
                     IRow headerRow = sheet.CreateRow(0);
                     

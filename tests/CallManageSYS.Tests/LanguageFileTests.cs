@@ -17,6 +17,10 @@ namespace CallManageSYS.Tests
         [InlineData("009_TableManager/src/WindowsApplication1.Test/TableManager/TableManagerCtl.cs", "TableManager_h.en.us.xml")]
         [InlineData("MemberManager/MemberManagerCtl.cs", "MemberManager.zh.cn.xml")]
         [InlineData("MemberManager/MemberManagerCtl.cs", "MemberManager.en.us.xml")]
+        [InlineData("007_Properties/src/ReportSummaryCtrl.xaml.cs", "reportsummary.zh.cn.xml")]
+        [InlineData("007_Properties/src/ReportSummaryCtrl.xaml.cs", "reportsummary.en.us.xml")]
+        [InlineData("007_Properties/src/ReportDetailedCtrl.xaml.cs", "reportdetailed.zh.cn.xml")]
+        [InlineData("007_Properties/src/ReportDetailedCtrl.xaml.cs", "reportdetailed.en.us.xml")]
         public void ScreenKeyList_LoadsFromItsShippedLanguageFile(string strSource, string strLanguageFile)
         {
             string strRoot = FindRoot();
