@@ -30,7 +30,6 @@ namespace DotNetSpeech
         }
     }
 
-    [TypeIdentifier("c866ca3a-32f7-11d2-9602-00c04f8ee628", "DotNetSpeech.SpeechVoiceSpeakFlags")]
     public enum SpeechVoiceSpeakFlags
     {
         SVSFDefault = 0,

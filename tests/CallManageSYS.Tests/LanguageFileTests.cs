@@ -21,6 +21,10 @@ namespace CallManageSYS.Tests
         [InlineData("007_Properties/src/ReportSummaryCtrl.xaml.cs", "reportsummary.en.us.xml")]
         [InlineData("007_Properties/src/ReportDetailedCtrl.xaml.cs", "reportdetailed.zh.cn.xml")]
         [InlineData("007_Properties/src/ReportDetailedCtrl.xaml.cs", "reportdetailed.en.us.xml")]
+        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode.zh.cn.xml")]
+        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode.en.us.xml")]
+        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode_h.zh.cn.xml")]
+        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode_h.en.us.xml")]
         public void ScreenKeyList_LoadsFromItsShippedLanguageFile(string strSource, string strLanguageFile)
         {
             string strRoot = FindRoot();

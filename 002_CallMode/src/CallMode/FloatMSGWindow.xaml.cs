@@ -15,7 +15,7 @@ namespace CallMode
     {
         #region 变量信息
 
-        private delegateRemoveMsg m_removeMsg = null;
+        private CallMode.delegateRemoveMsg m_removeMsg = null;
 
         private const int MAXSIZE = 4;
         private const int TIME_SPAN = 10;
@@ -39,7 +39,7 @@ namespace CallMode
             Init();
         }
 
-        public void SetRemoveDelegate(delegateRemoveMsg fnRemoveCallBack)
+        public void SetRemoveDelegate(CallMode.delegateRemoveMsg fnRemoveCallBack)
         {
             m_removeMsg = fnRemoveCallBack;
         }

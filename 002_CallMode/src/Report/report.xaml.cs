@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using CommonWindow;
+using CommonWindows;
 using XmlToDictionary;
 using ReportDetailed;
 using ReportSummary;
