@@ -25,6 +25,8 @@ namespace CallManageSYS.Tests
         [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode.en.us.xml")]
         [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode_h.zh.cn.xml")]
         [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode_h.en.us.xml")]
+        [InlineData("006_QueueMode/src/QueueMode/QueueMode.cs", "queuemode.zh.cn.xml")]
+        [InlineData("006_QueueMode/src/QueueMode/QueueMode.cs", "queuemode.en.us.xml")]
         public void ScreenKeyList_LoadsFromItsShippedLanguageFile(string strSource, string strLanguageFile)
         {
             string strRoot = FindRoot();
