@@ -27,6 +27,10 @@ namespace CallManageSYS.Tests
         [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode_h.en.us.xml")]
         [InlineData("006_QueueMode/src/QueueMode/QueueMode.cs", "queuemode.zh.cn.xml")]
         [InlineData("006_QueueMode/src/QueueMode/QueueMode.cs", "queuemode.en.us.xml")]
+        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys.zh.cn.xml")]
+        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys.en.us.xml")]
+        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys_h.zh.cn.xml")]
+        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys_h.en.us.xml")]
         public void ScreenKeyList_LoadsFromItsShippedLanguageFile(string strSource, string strLanguageFile)
         {
             string strRoot = FindRoot();

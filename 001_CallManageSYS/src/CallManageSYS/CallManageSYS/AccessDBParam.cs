@@ -79,6 +79,7 @@ namespace CallManageSYS
 			string strIni = "";
 			//数据库文件名
 			strIni = textBoxfilename.Text;
+			m_strDBFileName = strIni;
 			WritePrivateProfileString( "db", "accessfilename", strIni, CSysCfg.GetINIPath() );
 			//数据库类型access
 			strIni = "access";
