@@ -118,10 +118,8 @@ namespace ReportDetailed
         {
             m_io_db.ChangeDBParam(m_strDBConnection);
 
-            DateTime beginTime = Convert.ToDateTime(dpBeginTime.ToString());
-            DateTime endTime = Convert.ToDateTime(dpEndTime.ToString());
-            string strDateBegin = string.Format("{0:D4}-{1:D2}-{2:D2} 00:00:00", beginTime.Year, beginTime.Month, beginTime.Day);
-            string strDateEnd = string.Format("{0:D4}-{1:D2}-{2:D2} 23:59:59", endTime.Year, endTime.Month, endTime.Day);
+            string strDateBegin = GetDateTime(dpBeginTime, "00:00:00");
+            string strDateEnd = GetDateTime(dpEndTime, "23:59:59");
 
             m_strSql = " select b.jobnumber,a.membername,a.tableno,c.tablename,a.demandnow,a.calltimes," +
                        " Format(a.begintime,'yyyy-MM-dd HH:mm:SS') as begintime,Format(a.overtime,'yyyy-MM-dd HH:mm:SS') as overtime,a.totaltime,a.score,a.grade " +
@@ -147,19 +145,30 @@ namespace ReportDetailed
         /// </summary>
         private void OnbtExport(object sender, RoutedEventArgs e)
         {
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Filter = "excel|*.xls";
-            if (sfd.ShowDialog() == true)
-            {
-                RenderToExcel(dgReport, m_datatbReport, sfd.FileName);
-            }
+            ExportToExcel(dgReport, m_datatbReport);
         }
 
         /// <summary>
-        /// 把表格的标题和数据导出到Excel文件
+        /// 日期选择框的日期加上时间，格式 yyyy-MM-dd HH:mm:ss
         /// </summary>
-        public static void RenderToExcel(DataGrid dataGrid, DataTable datatable, string fileName)
+        public static string GetDateTime(DatePicker datePicker, string strTime)
         {
+            DateTime date = Convert.ToDateTime(datePicker.ToString());
+            return string.Format("{0:D4}-{1:D2}-{2:D2} {3}", date.Year, date.Month, date.Day, strTime);
+        }
+
+        /// <summary>
+        /// 选择文件，把表格的标题和数据导出到Excel
+        /// </summary>
+        public static void ExportToExcel(DataGrid dataGrid, DataTable datatable)
+        {
+            SaveFileDialog sfd = new SaveFileDialog();
+            sfd.Filter = "excel|*.xls";
+            if (sfd.ShowDialog() != true)
+            {
+                return;
+            }
+
             IWorkbook workbook = new HSSFWorkbook();
             ISheet sheet = workbook.CreateSheet();
 
@@ -179,7 +188,7 @@ namespace ReportDetailed
                 }
             }
 
-            using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+            using (FileStream fs = new FileStream(sfd.FileName, FileMode.Create, FileAccess.Write))
             {
                 workbook.Write(fs);
             }

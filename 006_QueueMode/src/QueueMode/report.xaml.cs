@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Windows;
-using Microsoft.Win32;
 using IO_DB;
 using ReportDetailed;
 
@@ -58,10 +57,8 @@ namespace QueueMode
         {
             m_io_db.ChangeDBParam(m_strDBConnection);
 
-            DateTime beginTime = Convert.ToDateTime(dpBeginTime.ToString());
-            DateTime endTime = Convert.ToDateTime(dpEndTime.ToString());
-            string strDateBegin = string.Format("{0:D4}-{1:D2}-{2:D2} 00:00:00", beginTime.Year, beginTime.Month, beginTime.Day);
-            string strDateEnd = string.Format("{0:D4}-{1:D2}-{2:D2} 23:59:59", endTime.Year, endTime.Month, endTime.Day);
+            string strDateBegin = ReportDetailedCtrl.GetDateTime(dpBeginTime, "00:00:00");
+            string strDateEnd = ReportDetailedCtrl.GetDateTime(dpEndTime, "23:59:59");
 
             m_strSql = "select Format(msgtime,'yyyy-MM-dd HH:mm:SS') as msgtime,msgdata from tb_queuemessage " +
                        " where (msgtime >=#" + strDateBegin + "#) and (msgtime <=#" + strDateEnd + "#) order by msgtime ";
@@ -78,12 +75,7 @@ namespace QueueMode
         /// </summary>
         private void OnbtExport(object sender, RoutedEventArgs e)
         {
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Filter = "excel|*.xls";
-            if (sfd.ShowDialog() == true)
-            {
-                ReportDetailedCtrl.RenderToExcel(dgMessage, m_datatbReport, sfd.FileName);
-            }
+            ReportDetailedCtrl.ExportToExcel(dgMessage, m_datatbReport);
         }
     }
 }
