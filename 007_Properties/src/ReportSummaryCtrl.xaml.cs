@@ -160,9 +160,9 @@ namespace ReportSummary
             DataTable dMembers = new DataTable();
             m_listReportSummaryItem.Clear();
             m_strSql = " select a.jobnumber,a.name,Format(b.begintime,'yyyy-MM-dd HH:mm:SS') as begintime,Format(b.overtime,'yyyy-MM-dd HH:mm:SS') as overtime,b.servicetimes,b.score " +
-                                     " from (tb_member as a) left join ((select memberid,min(begintime) as  begintime,max(overtime) as overtime,count(memberid) as servicetimes,sum(score) as score " +
-                                     " from tb_callmessage" +
-                                     " where ((begintime >=#" + strDateBegin + "#) and (overtime<=#" + strDateEnd + "#) ) group by memberid ) as b) on (a.id=b.memberid) where (1=1) ";
+                                     " from (tb_member as a) left join ((select memberid,min(c.begintime) as  begintime,max(c.overtime) as overtime,count(memberid) as servicetimes,sum(c.score) as score " +
+                                     " from tb_callmessage as c" +
+                                     " where ((c.begintime >=#" + strDateBegin + "#) and (c.overtime<=#" + strDateEnd + "#) ) group by memberid ) as b) on (a.id=b.memberid) where (1=1) ";
             if (""!=textJobnumber.Text)
             {
                 strSelect += " and (a.jobnumber like '%" + textJobnumber.Text.Replace("'", "''") + "%') ";

@@ -1231,7 +1231,7 @@ namespace CallMode
                 string strTime = m_listTreatDataGrid[i].strbegintime;
                 int ntableno = m_listTreatDataGrid[i].ntableno;
                 DataTable datatbTable = new System.Data.DataTable();
-                m_strSql = string.Format("select top 10  tableno,tablename,calldemand,Format(calltime,'yyyy-MM-dd HH:mm:SS') as calltime from tb_treatmessage  where calltime>=#{0}#  and tableno={1} order by calltime desc", strTime, ntableno);
+                m_strSql = string.Format("select top 10  tableno,tablename,calldemand,Format(a.calltime,'yyyy-MM-dd HH:mm:SS') as calltime from tb_treatmessage as a where a.calltime>=#{0}#  and tableno={1} order by a.calltime desc", strTime, ntableno);
                 int ncount1 = m_io_db.exec_sql(ref datatbTable, m_strSql);
 
                 if (ncount1 > 0)

@@ -106,8 +106,8 @@ namespace QueueMode
 
             sztime1 = String.Format("{0:D4}-{1:D2}-{2:D2}",DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day-1);
             sztime2 = String.Format("{0:D4}-{1:D2}-{2:D2}",DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day);
-            m_strSql = "select top 10 msg,Format(msgtime,'yyyy-MM-dd HH:mm:SS') as msgtime,msgdata from tb_queuemessage "
-                + " order by msgtime desc";
+            m_strSql = "select top 10 msg,Format(a.msgtime,'yyyy-MM-dd HH:mm:SS') as msgtime,msgdata from tb_queuemessage as a "
+                + " order by a.msgtime desc";
             m_io_db.exec_sql(ref m_datatbGrid, m_strSql);
 
             gridMessage.ItemsSource = m_datatbGrid.DefaultView;

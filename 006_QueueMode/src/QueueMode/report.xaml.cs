@@ -60,8 +60,8 @@ namespace QueueMode
             string strDateBegin = ReportDetailedCtrl.GetDateTime(dpBeginTime, "00:00:00");
             string strDateEnd = ReportDetailedCtrl.GetDateTime(dpEndTime, "23:59:59");
 
-            m_strSql = "select Format(msgtime,'yyyy-MM-dd HH:mm:SS') as msgtime,msgdata from tb_queuemessage " +
-                       " where (msgtime >=#" + strDateBegin + "#) and (msgtime <=#" + strDateEnd + "#) order by msgtime ";
+            m_strSql = "select Format(a.msgtime,'yyyy-MM-dd HH:mm:SS') as msgtime,msgdata from tb_queuemessage as a " +
+                       " where (a.msgtime >=#" + strDateBegin + "#) and (a.msgtime <=#" + strDateEnd + "#) order by a.msgtime ";
             m_datatbReport = new DataTable();
             m_io_db.exec_sql(ref m_datatbReport, m_strSql);
 
