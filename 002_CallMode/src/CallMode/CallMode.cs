@@ -593,6 +593,7 @@ namespace CallMode
             //  datagrid 颜色更新时间
             m_dtRefTreatColorTimer = new DispatcherTimer();
             m_dtRefTreatColorTimer.Tick += new EventHandler(dgTreatMessageRefColorTimerTick);
+            m_dtRefTreatColorTimer.Tick += new EventHandler(dgMessageRefColorTimerTick);
             m_dtRefTreatColorTimer.Interval = new TimeSpan(0, 0, 0, 0, 3000);
             m_dtRefTreatColorTimer.Start();
 

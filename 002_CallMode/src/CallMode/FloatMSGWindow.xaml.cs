@@ -469,7 +469,7 @@ namespace CallMode
                 int n = 0;
 
                 n = m_nMSG[0];
-                if (n < m_listMSG.Count)
+                if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);
                 }
@@ -501,7 +501,7 @@ namespace CallMode
                 int n = 0;
 
                 n = m_nMSG[1];
-                if (n < m_listMSG.Count)
+                if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);
                 }
@@ -523,7 +523,7 @@ namespace CallMode
                 int n = 0;
 
                 n = m_nMSG[2];
-                if (n < m_listMSG.Count)
+                if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);
                 }
@@ -546,7 +546,7 @@ namespace CallMode
                 int n = 0;
 
                 n = m_nMSG[3];
-                if (n < m_listMSG.Count)
+                if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);
                 }
