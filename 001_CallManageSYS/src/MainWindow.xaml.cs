@@ -631,13 +631,14 @@ namespace CallManageSYS
                         {
                             strFileName = strDirChild + strFileName;
                         }
+                        if (m_dicToPack.ContainsKey(strFileName)) continue;  //已打包的数据库文件
                         AddFileToDic(strFileName, dirorfile, ref m_dicToPack);
                     }
                     else
                     {
                         //文件夹
                         string strRelativePath = "";
-                        strRelativePath = dirorfile.Substring(dirorfile.LastIndexOf('\\') + 1) + "\\";
+                        strRelativePath = strDirChild + dirorfile.Substring(dirorfile.LastIndexOf('\\') + 1) + "\\";
                         InitBackUpDic(dirorfile, strRelativePath);
                     }
                 }
@@ -919,6 +920,10 @@ namespace CallManageSYS
                         }
                         else if (HEAD_DATA_CHAR_C1999==nHeadChar )
                         {
+                            if (m_RecvBuffer.m_nSize < 9)
+                            {
+                                break;  //包未收全，等待后续数据
+                            }
                             for (int i = 0; i < 9; i++)
                             {
                                 m_szPackData[i] = m_RecvBuffer.m_szBuffer[i];
@@ -1284,6 +1289,12 @@ namespace CallManageSYS
                 LayoutDocument documentAnchorable = new LayoutDocument();
                 documentAnchorable.Content = m_windowTable;
                 m_windowTable.ChangeLanguage(m_nLanguage, 0);
+                m_windowTable.SetGetTableListDataEv(ref this.m_GetTableListDataEv);
+                m_GetMemberListDataEv = m_windowTable.GetMemberDataToList;
+                if (null != this.m_windowMember)
+                {
+                    this.m_windowMember.SetGetMemberListDataEventHandler(ref this.m_GetMemberListDataEv);
+                }
                 documentAnchorable.Title = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MenuItem_Table", m_dictionaryLanguage[m_nLanguage]).ToString();
                 this.dockLayoutPane.Children.Add(documentAnchorable);
 

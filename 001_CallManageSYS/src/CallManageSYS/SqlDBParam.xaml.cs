@@ -27,7 +27,7 @@ namespace CallManageSYS
 
         private void GetParamData()
         {
-            StringBuilder temp = new StringBuilder();
+            StringBuilder temp = new StringBuilder(50);
 
             GetPrivateProfileString("db", "server", "", temp, 50, CSysCfg.GetINIPath());
             m_strServer = temp.ToString();
@@ -42,6 +42,7 @@ namespace CallManageSYS
             m_strPassword = temp.ToString();
 
             textBoxServer.Text		= m_strServer;
+            textBoxDBName.Text		= m_strDBName;
             textBoxUser.Text		= m_strUser;
             textBoxPassword.Password		= m_strPassword;
             

@@ -189,7 +189,7 @@ namespace CallManageSYS
 
             for (int i = 0; i < m_szStrPortName.Length; i++)
             {
-                if (m_szStrPortName[i].IndexOf(strName) >= 0)
+                if (m_szStrPortName[i] == strName)
                 {
                     nIndex = i;
                 }
