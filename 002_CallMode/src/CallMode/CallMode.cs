@@ -123,7 +123,8 @@ namespace CallMode
         }
         public CallMode(string strDBServer, string strDBName, string strUser, string strPassword)
         {
-            m_strConnection = "Data Source=" + strDBServer + ";Initial Catalog=" + strDBName + ";User ID=" + strUser + ";password=" + strPassword + ";Integrated Security=True";
+            m_strDBType = "sqlserver";
+            m_strConnection = "Data Source=" + strDBServer + ";Initial Catalog=" + strDBName + ";User ID=" + strUser + ";password=" + strPassword + ";Integrated Security=False";
             Init();
         }
         public CallMode(string strAccessFileName)
@@ -153,6 +154,7 @@ namespace CallMode
         {
             m_strDBType = "access";
             m_strConnection = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + strAccessFileName + @";Persist Security Info=False";
+            m_strAccessFileName = strAccessFileName;
 
             return m_io_db.ChangeDBParam(m_strConnection);
         }
@@ -204,7 +206,7 @@ namespace CallMode
         // 获取语音设置
         public void GetSpeechConfig()
         {
-            StringBuilder Value = new StringBuilder();
+            StringBuilder Value = new StringBuilder(100);
             GetPrivateProfileString("speech", "type", "", Value, 50, SYS_Library.CSysCfg.GetINIPath());
             if ("" != Value.ToString())
             {
@@ -232,7 +234,7 @@ namespace CallMode
         //获取语音文字键参数
         public void GetKeyShowTextParam()
         {
-            StringBuilder Value = new StringBuilder();
+            StringBuilder Value = new StringBuilder(100);
             Dictionary<string, object> dictemp = new Dictionary<string, object> { };
 
             try

@@ -57,6 +57,12 @@ namespace CallMode
         {
             m_strDBConnection = strDBConnection;
             m_strDBType       = strDBType;
+            //报表控件按新的连接重新创建
+            m_ReportDetailed  = new ReportDetailedCtrl(m_strDBConnection, m_strDBType);
+            m_ReportSummary   = new ReportSummaryCtrl(m_strDBConnection, m_strDBType);
+            m_ReportDetailed.ChangeLanguage(m_nLanguage);
+            m_ReportSummary.ChangeLanguage(m_nLanguage);
+            OnbtDetailed(null, null);
         }
 
         //切换显示语言，中文或者英文
