@@ -34,6 +34,7 @@ namespace Restore
         private string m_strLanguage = "";
         private Dictionary<string, object> m_dicRcv;
         private int m_nIndex;
+        private bool m_bRestoreFail = false;
         private DispatcherTimer m_dtGetDataTimer;
         
         public MainWindow()
@@ -53,7 +54,7 @@ namespace Restore
 
             string strSettingIni = string.Format("{0}\\CallManageSYS.ini", Directory.GetCurrentDirectory());
 
-            StringBuilder sbStr = new StringBuilder();
+            StringBuilder sbStr = new StringBuilder(200);
             if (szConfig.Length != 2)
             {//防止输入异常
                 szConfig = new string[2];
@@ -106,7 +107,7 @@ namespace Restore
 
 
         }
-        private void RestoreSysFile(string strKey)
+        private bool RestoreSysFile(string strKey)
         {
             try
             {
@@ -121,7 +122,7 @@ namespace Restore
 
 
                     Stream st = objVal as Stream;
-                    if (st == null) { return; }
+                    if (st == null) { return true; }
 
                     //将流读入到字节数组中
                     Byte[] byts = new Byte[st.Length];
@@ -140,7 +141,10 @@ namespace Restore
             }
             catch (Exception e)
             {
+                listBoxFile.Items.Add(strKey + " : " + e.Message);
+                return false;
             }
+            return true;
         }
         private void UpdateSysDBFileName()
         {
@@ -172,15 +176,21 @@ namespace Restore
             {
 
                 
-                RestoreSysFile(m_listFileName[m_nIndex]);
-                listBoxFile.Items.Add(m_listFileName[m_nIndex]);
+                if (RestoreSysFile(m_listFileName[m_nIndex]))
+                {
+                    listBoxFile.Items.Add(m_listFileName[m_nIndex]);
+                }
+                else
+                {
+                    m_bRestoreFail = true;
+                }
                 ++m_nIndex;
                 return;
 
             }
             else
             {
-                string strInfo = "Restore OK...";
+                string strInfo = m_bRestoreFail ? "Restore failed..." : "Restore OK...";
 
                 listBoxFile.Items.Add(strInfo);
 
