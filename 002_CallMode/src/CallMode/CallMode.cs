@@ -1727,7 +1727,6 @@ namespace CallMode
                 m_FloatShowMSG = new FloatMSGWindow();
                 m_FloatShowMSG.SetRemoveDelegate(m_removeMessage);
             }
-            m_FloatShowMSG.ShowDialog();
             SetVisibleFloating();
         }
         #region 获取积分表数据

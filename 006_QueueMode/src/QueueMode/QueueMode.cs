@@ -21,6 +21,7 @@ namespace QueueMode
         const UInt16 TAIL_DATA = 0x0D0A;
         const UInt16 HEAD_DATA_C1 = 0xC1;
         const UInt16 HEAD_DATA_C1999 = 0x99;
+        const UInt16 HEAD_DATA_QUEUE_C1999 = 0x9908;  // C1999排队帧头：C1999标志 + 排队命令
         #endregion
 
         #region 显示结果
@@ -164,8 +165,6 @@ namespace QueueMode
             }
 
             SetVisibleFloating();
-
-            this.m_FloatShowMSG.ShowDialog();
 
             this.m_FloatShowMSG.ShowMSG();
         }
@@ -405,8 +404,9 @@ namespace QueueMode
         }
         public QueueMode(string strDBServer,string strDBName,string strUser,string strPassword)
         {
+            m_dbtype = "sqlserver";
             m_strConnection = "Data Source="+strDBServer+";Initial Catalog="+strDBName
-                              +";User ID="+strUser+";password="+strPassword+";Integrated Security=True";
+                              +";User ID="+strUser+";password="+strPassword+";Integrated Security=False";
             Init();
         }
 
@@ -559,7 +559,7 @@ namespace QueueMode
             uTailData <<= 8;
             uTailData |= pData[6];
 
-            if (HEAD_DATA != uHeadData || TAIL_DATA != uTailData)
+            if (HEAD_DATA_QUEUE_C1999 != uHeadData || TAIL_DATA != uTailData)
             {
                 return;
             }
@@ -575,7 +575,7 @@ namespace QueueMode
 
             string sztime;
             string szcAddInfo;
-            sztime = string.Format("{0:X4}", uNumber);
+            sztime = string.Format("{0:D4}", uNumber);
             sztime = DecimalStringToEglish(sztime);
 
             szcAddInfo = string.Format("{0}", cAddInfo);
