@@ -435,7 +435,7 @@ namespace TableManager
             lbtablenumber.Content = data.tableno.ToString();
             textTBname.Text = data.tablename.ToString();
 
-            m_ItemsTable[rowindex].IsChecked = ! m_ItemsTable[rowindex].IsChecked;
+            data.IsChecked = ! data.IsChecked;
             
             dgTableList.ItemsSource = null;
             dgTableList.ItemsSource = m_ItemsTable;
