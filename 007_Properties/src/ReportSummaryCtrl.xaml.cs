@@ -292,6 +292,8 @@ namespace ReportSummary
             }
             catch (Exception)
             {
+                MessageBox.Show(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("msg_Exportfail", m_dictionaryLanguage[m_nLanguage]).ToString());
+                return null;
             }
             return ms;
         }
@@ -304,7 +306,10 @@ namespace ReportSummary
             // ´Ó¿ªÊ¼ÅÅÎÄ¼þµ¼³öExcelµÄÄ£ÐÍ
             using (MemoryStream ms = RenderToExcel(listData))
             {
-                SaveToFile(ms, fileName);
+                if (null != ms)
+                {
+                    SaveToFile(ms, fileName);
+                }
             }
         }
     }
