@@ -30,7 +30,8 @@ namespace IO_DB
             }
             catch(Exception myex)
             {
-                
+                string strErr = string.Format("error:{0}", myex.Message);
+                LogClass.G_WriteLogFile(strErr);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using SYS_Library;
 
 namespace IO_DB
 {
@@ -34,7 +35,8 @@ namespace IO_DB
 			}
 			catch (Exception mye)
 			{
-				
+				string strErr = string.Format("error:{0}", mye.Message);
+				LogClass.G_WriteLogFile(strErr);
 			}
 		}
 
@@ -52,6 +54,8 @@ namespace IO_DB
 			}
 			catch(Exception mysql)
 			{
+				string strErr = string.Format("error:{0} {1}", mysql.Message, strSql);
+				LogClass.G_WriteLogFile(strErr);
 				retvalue = 0;
 			}
     		return retvalue;
@@ -66,6 +70,8 @@ namespace IO_DB
 			}
             catch(Exception mysql)
 			{
+                string strErr = string.Format("error:{0} {1}", mysql.Message, strSql);
+                LogClass.G_WriteLogFile(strErr);
                 return false;
             }
             return true;
