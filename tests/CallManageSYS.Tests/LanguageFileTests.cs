@@ -11,31 +11,31 @@ namespace CallManageSYS.Tests
     public class LanguageFileTests
     {
         [Theory]
-        [InlineData("009_TableManager/src/WindowsApplication1.Test/TableManager/TableManagerCtl.cs", "TableManager.zh.cn.xml")]
-        [InlineData("009_TableManager/src/WindowsApplication1.Test/TableManager/TableManagerCtl.cs", "TableManager.en.us.xml")]
-        [InlineData("009_TableManager/src/WindowsApplication1.Test/TableManager/TableManagerCtl.cs", "TableManager_h.zh.cn.xml")]
-        [InlineData("009_TableManager/src/WindowsApplication1.Test/TableManager/TableManagerCtl.cs", "TableManager_h.en.us.xml")]
+        [InlineData("TableManager/TableManagerCtl.cs", "TableManager.zh.cn.xml")]
+        [InlineData("TableManager/TableManagerCtl.cs", "TableManager.en.us.xml")]
+        [InlineData("TableManager/TableManagerCtl.cs", "TableManager_h.zh.cn.xml")]
+        [InlineData("TableManager/TableManagerCtl.cs", "TableManager_h.en.us.xml")]
         [InlineData("MemberManager/MemberManagerCtl.cs", "MemberManager.zh.cn.xml")]
         [InlineData("MemberManager/MemberManagerCtl.cs", "MemberManager.en.us.xml")]
-        [InlineData("007_Properties/src/ReportSummaryCtrl.xaml.cs", "reportsummary.zh.cn.xml")]
-        [InlineData("007_Properties/src/ReportSummaryCtrl.xaml.cs", "reportsummary.en.us.xml")]
-        [InlineData("007_Properties/src/ReportDetailedCtrl.xaml.cs", "reportdetailed.zh.cn.xml")]
-        [InlineData("007_Properties/src/ReportDetailedCtrl.xaml.cs", "reportdetailed.en.us.xml")]
-        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode.zh.cn.xml")]
-        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode.en.us.xml")]
-        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode_h.zh.cn.xml")]
-        [InlineData("002_CallMode/src/CallMode/CallMode.cs", "callmode_h.en.us.xml")]
-        [InlineData("006_QueueMode/src/QueueMode/QueueMode.cs", "queuemode.zh.cn.xml")]
-        [InlineData("006_QueueMode/src/QueueMode/QueueMode.cs", "queuemode.en.us.xml")]
-        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys.zh.cn.xml")]
-        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys.en.us.xml")]
-        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys_h.zh.cn.xml")]
-        [InlineData("001_CallManageSYS/src/MainWindow.xaml.cs", "callmanagesys_h.en.us.xml")]
+        [InlineData("ReportSummary/ReportSummaryCtrl.xaml.cs", "reportsummary.zh.cn.xml")]
+        [InlineData("ReportSummary/ReportSummaryCtrl.xaml.cs", "reportsummary.en.us.xml")]
+        [InlineData("ReportSummary/ReportDetailedCtrl.xaml.cs", "reportdetailed.zh.cn.xml")]
+        [InlineData("ReportSummary/ReportDetailedCtrl.xaml.cs", "reportdetailed.en.us.xml")]
+        [InlineData("CallMode/CallMode.cs", "callmode.zh.cn.xml")]
+        [InlineData("CallMode/CallMode.cs", "callmode.en.us.xml")]
+        [InlineData("CallMode/CallMode.cs", "callmode_h.zh.cn.xml")]
+        [InlineData("CallMode/CallMode.cs", "callmode_h.en.us.xml")]
+        [InlineData("QueueMode/QueueMode.cs", "queuemode.zh.cn.xml")]
+        [InlineData("QueueMode/QueueMode.cs", "queuemode.en.us.xml")]
+        [InlineData("CallManageSYS/MainWindow.xaml.cs", "callmanagesys.zh.cn.xml")]
+        [InlineData("CallManageSYS/MainWindow.xaml.cs", "callmanagesys.en.us.xml")]
+        [InlineData("CallManageSYS/MainWindow.xaml.cs", "callmanagesys_h.zh.cn.xml")]
+        [InlineData("CallManageSYS/MainWindow.xaml.cs", "callmanagesys_h.en.us.xml")]
         public void ScreenKeyList_LoadsFromItsShippedLanguageFile(string strSource, string strLanguageFile)
         {
             string strRoot = FindRoot();
             string strKeys = ReadLanguageKeys(Path.Combine(strRoot, strSource));
-            string strFile = Path.Combine(strRoot, "001_CallManageSYS", "src", "language", strLanguageFile);
+            string strFile = Path.Combine(strRoot, "CallManageSYS", "language", strLanguageFile);
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
 
             XmlToDictionary.XmlToDictionary.GetResourceFromXML(strFile, strKeys, ref dictionary, ';');
