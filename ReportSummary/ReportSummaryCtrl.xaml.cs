@@ -17,20 +17,20 @@ using System.Data;
 namespace ReportSummary
 {
     /// <summary>
-    /// ReportSummaryCtrl.xaml µÄ½»»¥Âß¼­
+    /// ReportSummaryCtrl.xaml 的交互逻辑
     /// </summary>
     public partial class ReportSummaryCtrl : UserControl
     {
         private const int m_nLanguageCount = 3;
-        private string m_strDBConnection;                                               // Êý¾Ý¿âÁ¬½Ó×Ö·û´®
-        private string m_strDBType;                                                     // Êý¾Ý¿âÀàÐÍ 
-        private string m_strSql;                                                        // SQLÓï¾ä
-        private io_db m_io_db;                                                          // ¶ÔÏóÊ¾Àý
+        private string m_strDBConnection;                                               // 数据库连接字符串
+        private string m_strDBType;                                                     // 数据库类型 
+        private string m_strSql;                                                        // SQL语句
+        private io_db m_io_db;                                                          // 对象示例
         
-        private List<ReportSummaryItem> m_listReportSummaryItem;                 // ÐÅÏ¢ÊµÌåÁÐ±í
+        private List<ReportSummaryItem> m_listReportSummaryItem;                 // 信息实体列表
         private int m_nLanguage;
-        private Dictionary<string, object>[] m_dictionaryLanguage;                      //ÔªËØÃû,¶ÔÓ¦controlµÄÃû×Ö
-        private string m_strLanguageKeys;                                               //¹Ø¼ü×Ö
+        private Dictionary<string, object>[] m_dictionaryLanguage;                      //元素名,对应control的名字
+        private string m_strLanguageKeys;                                               //关键字
         public ReportSummaryCtrl()
         {
             Init();
@@ -44,7 +44,7 @@ namespace ReportSummary
         }
 
         /// <summary>
-        /// ¶Ï¿ªÊý¾Ý¿âÁ¬½Ó
+        /// 断开数据库连接
         /// </summary>
         public void CloseConnect()
         {
@@ -61,7 +61,7 @@ namespace ReportSummary
             m_listReportSummaryItem = new List<ReportSummaryItem>();
             m_strLanguageKeys = "lbbegintime;lbendtime;lbJobnumber;btSearch;btExport;dg_Jobnumber;dg_membername;dg_begintime;dg_endtime;dg_servicetimes;dg_average;msg_ExportSuccess;msg_Exportfail" +
                                 ";lbName;lbTableNO;lbTableName;lbGrade";
-            //·ÖÅäÃ¿ÖÖÓïÑÔµÄÊý×éÐèÒªÓÐÒ»¶¨µÄÊýÁ¿,·ÀÖ¹×ª»»³ÉÆäËûÓïÑÔºó¼Ó³¤,µ¼ÖÂË¢ÐÂÀÏµÄÔªËØÊ§°Ü
+            //分配每种语言的数组需要有一定的数量,防止转换成其他语言后加长,导致刷新老的元素失败
             m_dictionaryLanguage = new Dictionary<string, object>[m_nLanguageCount];
             for (int i = 0; i < m_nLanguageCount; i++)
                 m_dictionaryLanguage[i] = new Dictionary<string, object>();
@@ -71,25 +71,25 @@ namespace ReportSummary
             strFileName = string.Format("{0}\\language\\reportsummary.en.us.xml", SYS_Library.CSysCfg.GetModePath());
             XmlToDictionary.XmlToDictionary.GetResourceFromXML(strFileName, m_strLanguageKeys, ref m_dictionaryLanguage[1], ';');
 
-            //³õÊ¼»¯Ê±¼äµ±Ç°Ê±¼ä
+            //初始化时间当前时间
             dpBeginTime.Text = DateTime.Today.ToString();
             dpEndTime.Text = DateTime.Today.ToString();
 
-            //¶ÏµôÊý¾Ý¿âÁ¬½Ó
+            //断掉数据库连接
             m_io_db.CloseConnect();
         }
 
         /// <summary>
-        /// char ±¨±íÏÔÊ¾²¿Ö§¹¦ÄÜ½áÊøÇ°ÐèÒª×öµÄÊÂÇé
+        /// char 报表显示部支功能结束前需要做的事情
         /// </summary>
         public void Fini()
         {
-            m_io_db.CloseConnect();   // ¶Ï¿ªÊý¾Ý¿âÁ´½Ó
+            m_io_db.CloseConnect();   // 断开数据库链接
         }
 
 
         /// <summary>
-        /// ³õÊ¼»¯¿Ø¼þTitle
+        /// 初始化控件Title
         /// </summary>
         private void InitControlTitle()
         {
@@ -113,7 +113,7 @@ namespace ReportSummary
 
 
         /// <summary>
-        /// ÇÐ»»ÓïÑÔ
+        /// 切换语言
         /// </summary>
         /// <param name="nLanguage"></param>
         public void ChangeLanguage(int nLanguage, int nType = 0)
@@ -130,23 +130,23 @@ namespace ReportSummary
         }
 
         /// <summary>
-        /// Ë¢ÐÂ¸ñÊ½
+        /// 刷新格式
         /// </summary>
         private void RefreshDataGrid()
         {
-            dgReport.ItemsSource = null;                        //ÒòÎªgridÅÐ¶ÏÒÔ¾­ÓÐlistµÄÒýÓÃ£¬Èç¹û²»ÇåÏÂ×îºóÒ»¸öÔªËØ£¬Háµ¥ÔªËØÎÞ·¨¸üÐÂ
+            dgReport.ItemsSource = null;                        //因为grid判断以经有list的引用，如果不清下最后一个元素，单元素无法更新
             dgReport.ItemsSource = m_listReportSummaryItem;
         }
 
         /// <summary>
-        /// ÊäÈëÕÊ»§¡¢ÐÕÃû
-        /// ¸ù¾ÝÊäÈëÕÊ»§¡¢ÐÕÃû£ºlike
+        /// 输入帐户、姓名
+        /// 根据输入帐户、姓名：like
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         public void OnbtSearch(object sender, RoutedEventArgs e)
         {
-            int row;       //¶ÁÈ¡µÄÊý¾ÝÐÐÊý
+            int row;       //读取的数据行数
             m_io_db.ChangeDBParam(m_strDBConnection);
             string strSelect = "";
 
@@ -193,13 +193,13 @@ namespace ReportSummary
                     m_listReportSummaryItem.Add(reportSummaryItem);
                 }
             }
-            RefreshDataGrid();                  //Ë¢ÐÂÊý¾Ý
+            RefreshDataGrid();                  //刷新数据
             CloseConnect();               
         }
 
 
         /// <summary>
-        /// µ¼³öexcel²Ù×÷ÊÂ¼þ
+        /// 导出excel操作事件
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -215,7 +215,7 @@ namespace ReportSummary
             }
         }
         /// <summary>
-        /// ½«ÊäÈëÁ÷±£´æÎªExcelÎÄ¼þ
+        /// 将输入流保存为Excel文件
         /// </summary>
         private void SaveToFile(MemoryStream ms, string fileName)
         {
@@ -229,7 +229,7 @@ namespace ReportSummary
         }
 
         /// <summary>
-        /// excel×Ô¶¯Êª¶ÈÉèÖÃ
+        /// excel自动湿度设置
         /// </summary>
         /// <param name="sheet"></param>
         private void AutoSizeColumns(ISheet sheet)
@@ -246,7 +246,7 @@ namespace ReportSummary
         }
 
         /// <summary>
-        /// µ¼³öÊý¾Ýµ½excel
+        /// 导出数据到excel
         /// </summary>
         /// <param name="listData"></param>
         /// <returns></returns>
@@ -260,7 +260,7 @@ namespace ReportSummary
                 {
                     IRow headerRow = sheet.CreateRow(0);
                     
-                    // ±íÍ·
+                    // 表头
                     string strJobnumberTitle = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("dg_Jobnumber", m_dictionaryLanguage[m_nLanguage]).ToString();
                     headerRow.CreateCell(0).SetCellValue(strJobnumberTitle);
                     headerRow.CreateCell(1).SetCellValue(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("dg_membername", m_dictionaryLanguage[m_nLanguage]).ToString());
@@ -269,7 +269,7 @@ namespace ReportSummary
                     headerRow.CreateCell(4).SetCellValue(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("dg_servicetimes", m_dictionaryLanguage[m_nLanguage]).ToString());
                     headerRow.CreateCell(5).SetCellValue(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("dg_average", m_dictionaryLanguage[m_nLanguage]).ToString());
                     int arow = 1;
-                    // Êý¾Ý
+                    // 数据
                     foreach (ReportSummaryItem item in listData)
                     {
                         IRow row = sheet.CreateRow(arow);
@@ -299,11 +299,11 @@ namespace ReportSummary
         }
 
         /// <summary>
-        /// ½«Êý¾Ý¼¯¿âµ¼³öµ½Excel
+        /// 将数据集库导出到Excel
         /// </summary>
         public void RenderToExcel(List<ReportSummaryItem> listData, string fileName)
         {
-            // ´Ó¿ªÊ¼ÅÅÎÄ¼þµ¼³öExcelµÄÄ£ÐÍ
+            // 从开始排文件导出Excel的模型
             using (MemoryStream ms = RenderToExcel(listData))
             {
                 if (null != ms)

@@ -1,10 +1,10 @@
 namespace ReportSummary.Properties {
     /// <summary>
-    ///   ÓÃÓÚËÑË÷±¾µØ»¯×Ö·û´®µÈµÄ×ÊÔ´µÄÇ¿ÀàÐÍ×ÊÔ´Àà¡£
+    ///   用于搜索本地化字符串等的资源的强类型资源类。
     /// </summary>
-    // ÓÉ StronglyTypedResourceBuilder
-    // ÀàÍ¨¹ýÒ»¸ö¹¤¾ßÀà×Ô¶¯Éú³É¡£Èç¹ûÒªÌí¼Ó»òÒÆ³ýÕâ¸öÀà³ÉÔ±£¬Ò»ÖÖ½â¾ö°ì·¨ÊÇ±à¼­ÄúµÄ .ResX ÎÄ¼þ£¬È»ºóÖØÐÂÔËÐÐ StringResourceTool£¬
-    // ÓÉÓÚÕâÑù²ÅÄÜÅäºÏ¡£
+    // 由 StronglyTypedResourceBuilder
+    // 类通过一个工具类自动生成。如果要添加或移除这个类成员，一种解决办法是编辑您的 .ResX 文件，然后重新运行 StringResourceTool，
+    // 由于这样才能配合。
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     internal class Resources { 
@@ -18,7 +18,7 @@ namespace ReportSummary.Properties {
         }
         
         /// <summary>
-        ///   ·µ»Ø´ËÀà·½·¨Ê¹ÓÃµÄËÁ»º ResourceManager ÊµÀý¡£
+        ///   返回此类方法使用的肆缓 ResourceManager 实例。
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Resources.ResourceManager ResourceManager {
@@ -32,8 +32,8 @@ namespace ReportSummary.Properties {
         }
         
         /// <summary>
-        ///   ÓÃÓÚÊ¹ÓÃ´ËÇ¿ÀàÐÍ×ÊÔ´Ïà¶ÔÓÚËùÓÐÕßÍ¨¹ý¸Ã×ÊÔ´·ÃÎÊ×ÊÔ´²éÕÒ
-        ///   µ±Ç°Ïß³Ì CurrentUICulture ÊôÐÔ¡£
+        ///   用于使用此强类型资源相对于所有者通过该资源访问资源查找
+        ///   当前线程 CurrentUICulture 属性。
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Globalization.CultureInfo Culture {
