@@ -49,7 +49,7 @@ namespace CallManageSYS
 													 m_datetime.Second
 													 );
 
-				lbBiuldTime.Content = strBuildTime;
+				lbBuildTime.Content = strBuildTime;
 				lbProgramInfo.Content = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary( "AboutProgram", dictionary ).ToString();
 
 				lbVersionInfo.Content = String.Format( "{0}V1.0.1.125",

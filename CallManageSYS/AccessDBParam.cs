@@ -65,7 +65,7 @@ namespace CallManageSYS
 			else
 			{
 				//保存数据库名称参数
-				SavaDBParam();
+				SaveDBParam();
 				//继续启动
 				Close();
 			}
@@ -74,7 +74,7 @@ namespace CallManageSYS
 		/// <summary>
 		/// 保存数据库名称设置
 		/// </summary>
-		private void SavaDBParam()
+		private void SaveDBParam()
 		{
 			string strIni = "";
 			//数据库文件名

@@ -73,7 +73,7 @@ namespace CallManageSYS
 		/// <summary>
 		/// 查询数据库的历史记录情况
 		/// </summary>
-		public void GetHisryData()
+		public void GetHistoryData()
 		{
 			m_io_db.ChangeDBParam( m_strConnection );
 
@@ -149,7 +149,7 @@ namespace CallManageSYS
 
 			m_io_db = new io_db( m_strConnection, m_strDBType );
 
-			GetHisryData();
+			GetHistoryData();
 		}
 
 		/// <summary>
@@ -192,7 +192,7 @@ namespace CallManageSYS
             m_strSql = "delete from tb_treatmessage where (calltime  >= #" + strBegin + "#) and (calltime <= #" + strEnd + "#)";
 			m_io_db.exec_command( m_strSql );
 			
-			GetHisryData();
+			GetHistoryData();
 
 			m_io_db.CloseConnect();
 		}
@@ -234,7 +234,7 @@ namespace CallManageSYS
 			m_strSql = "delete from tb_queuemessage where (msgtime  >= #" + strBegin + "#) and (msgtime <= #" + strEnd + "#)";
 			m_io_db.exec_command( m_strSql );
 
-			GetHisryData();
+			GetHistoryData();
 
 			m_io_db.CloseConnect();
 		}

@@ -143,8 +143,8 @@ namespace CallManageSYS
         {
             try
             {
-                int nCellCntod = this.dockLayoutPane.Children.Count;
-                for (int cellCur = 0; cellCur < nCellCntod; cellCur++)
+                int nCellCount = this.dockLayoutPane.Children.Count;
+                for (int cellCur = 0; cellCur < nCellCount; cellCur++)
                 {
                     LayoutDocument document = (LayoutDocument)this.dockLayoutPane.Children[cellCur];
                     if (document.Content.GetType() == typeof(QueueMode.QueueMode))

@@ -32,7 +32,7 @@ namespace CallManageSYS
         private string m_strKey4DFValue;        //按键4默认值
         private string m_strKey5DFValue;        //按键5默认值
         private string m_strKey6DFValue;        //按键6默认值
-        private CSysCfg m_syscgf;
+        private CSysCfg m_syscfg;
         //==============分地区配置语音模式============================
         private int m_nSpeechType;                              //语音播报类型： 0--文本播报  1--文件播报  2--静音模式
         private string m_strSoundFile;
@@ -45,7 +45,7 @@ namespace CallManageSYS
             m_nSpeechType = 0;
             m_nVolume = 100;
             m_nSpeed = 0;
-            m_syscgf = new CSysCfg();
+            m_syscfg = new CSysCfg();
             GetAllComPort();
             //从配置文件中取出COM配置参数
             GetParamData();
@@ -206,28 +206,28 @@ namespace CallManageSYS
 
             //从配置文件读取COM端口值
             GetPrivateProfileString("com", "port", "", strName, 50, CSysCfg.GetINIPath());
-            m_syscgf.m_strComPort = strName.ToString();
+            m_syscfg.m_strComPort = strName.ToString();
             //从配置文件读取按键1的默认值
             GetPrivateProfileString("machine_C1", "key1", m_strKey1DFValue, strName, 50, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey1Word = strName.ToString();
+            m_syscfg.m_strKey1Word = strName.ToString();
             //从配置文件读取按键2的默认值
             GetPrivateProfileString("machine_C1", "key2", m_strKey2DFValue, strName, 50, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey2Word = strName.ToString();
+            m_syscfg.m_strKey2Word = strName.ToString();
             //从配置文件读取按键3的默认值
             GetPrivateProfileString("machine_C1", "key3", m_strKey3DFValue, strName, 50, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey3Word = strName.ToString();
+            m_syscfg.m_strKey3Word = strName.ToString();
             //从配置文件读取按键4的默认值
             GetPrivateProfileString("machine_C1", "key4", m_strKey4DFValue, strName, 50, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey4Word = strName.ToString();
+            m_syscfg.m_strKey4Word = strName.ToString();
             //从配置文件读取按键5的默认值
             GetPrivateProfileString("machine_C1", "key5", m_strKey5DFValue, strName, 50, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey5Word = strName.ToString();
+            m_syscfg.m_strKey5Word = strName.ToString();
             //从配置文件读取按键6的默认值
             GetPrivateProfileString("machine_C1", "key6", m_strKey6DFValue, strName, 50, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey6Word = strName.ToString();
+            m_syscfg.m_strKey6Word = strName.ToString();
             //=============================================
 
-            nIndex = GetComIndex(m_syscgf.m_strComPort);
+            nIndex = GetComIndex(m_syscfg.m_strComPort);
 
             //定制     从配置文件读取语音播报类型
             GetPrivateProfileString("speech", "type", "", strName, 100, CSysCfg.GetINIPath());
@@ -262,12 +262,12 @@ namespace CallManageSYS
             }
 
             comboboxCOM.SelectedIndex = nIndex;
-            textKey1.Text = m_syscgf.m_strKey1Word;
-            textKey2.Text = m_syscgf.m_strKey2Word;
-            textKey3.Text = m_syscgf.m_strKey3Word;
-            textKey4.Text = m_syscgf.m_strKey4Word;
-            textKey5.Text = m_syscgf.m_strKey5Word;
-            textKey6.Text = m_syscgf.m_strKey6Word;
+            textKey1.Text = m_syscfg.m_strKey1Word;
+            textKey2.Text = m_syscfg.m_strKey2Word;
+            textKey3.Text = m_syscfg.m_strKey3Word;
+            textKey4.Text = m_syscfg.m_strKey4Word;
+            textKey5.Text = m_syscfg.m_strKey5Word;
+            textKey6.Text = m_syscfg.m_strKey6Word;
 
             lbSoundFile.Text = m_strSoundFile;
 

@@ -50,14 +50,14 @@ namespace CallMode
         private const int m_nDictionaryCount = 3;
         private const int m_nTableCOUNT = 65535;
 
-        private CKeyCfg m_keycgf;
+        private CKeyCfg m_keycfg;
         private Boolean m_bHaveEv;
         private bool m_bShow;
         private string m_lbText;
         private ushort m_uTimes;
 
         System.Data.DataTable m_datatbTreatGrid;
-        System.Data.DataTable m_datatMessagebGrid;
+        System.Data.DataTable m_datatbMessageGrid;
 
         string m_strConnection;
 
@@ -252,44 +252,44 @@ namespace CallMode
                 XmlToDictionary.XmlToDictionary.GetResourceFromXML(strfile, "DF_key1_value;DF_key2_value;DF_key3_value;DF_key4_value;DF_key5_value;DF_key6_value;DF_Attention", ref dictemp, ';');
 
                 GetPrivateProfileString("machine_C1", "key1", XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DF_key1_value", dictemp).ToString(), Value, 100, CKeyCfg.FILENAME);
-                m_keycgf.m_strKeyWord[0] = Value.ToString();
+                m_keycfg.m_strKeyWord[0] = Value.ToString();
                 GetPrivateProfileString("machine_C1", "key2", XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DF_key2_value", dictemp).ToString(), Value, 100, CKeyCfg.FILENAME);
-                m_keycgf.m_strKeyWord[1] = Value.ToString();
+                m_keycfg.m_strKeyWord[1] = Value.ToString();
                 GetPrivateProfileString("machine_C1", "key3", XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DF_key3_value", dictemp).ToString(), Value, 100, CKeyCfg.FILENAME);
-                m_keycgf.m_strKeyWord[2] = Value.ToString();
+                m_keycfg.m_strKeyWord[2] = Value.ToString();
                 GetPrivateProfileString("machine_C1", "key4", XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DF_key4_value", dictemp).ToString(), Value, 100, CKeyCfg.FILENAME);
-                m_keycgf.m_strKeyWord[3] = Value.ToString();
+                m_keycfg.m_strKeyWord[3] = Value.ToString();
                 GetPrivateProfileString("machine_C1", "key5", XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DF_key5_value", dictemp).ToString(), Value, 100, CKeyCfg.FILENAME);
-                m_keycgf.m_strKeyWord[4] = Value.ToString();
+                m_keycfg.m_strKeyWord[4] = Value.ToString();
                 GetPrivateProfileString("machine_C1", "key6", XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DF_key6_value", dictemp).ToString(), Value, 100, CKeyCfg.FILENAME);
-                m_keycgf.m_strKeyWord[5] = Value.ToString();
+                m_keycfg.m_strKeyWord[5] = Value.ToString();
                 GetPrivateProfileString("machine_C1", "attention", XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DF_Attention", dictemp).ToString(), Value, 100, CKeyCfg.FILENAME);
-                m_keycgf.m_strAttention = Value.ToString();
+                m_keycfg.m_strAttention = Value.ToString();
                 GetPrivateProfileString("machine_C1", "attentionorder", "", Value, 100, CKeyCfg.FILENAME);
                 if ("" != Value.ToString())
                 {
-                    m_keycgf.m_nAttentionOrder = Convert.ToInt32(Value.ToString());
+                    m_keycfg.m_nAttentionOrder = Convert.ToInt32(Value.ToString());
                 }
                 GetPrivateProfileString("machine_C1", "tablenameorder", "", Value, 100, CKeyCfg.FILENAME);
                 if ("" != Value.ToString())
                 {
-                    m_keycgf.m_nTableNameOrder = Convert.ToInt32(Value.ToString());
+                    m_keycfg.m_nTableNameOrder = Convert.ToInt32(Value.ToString());
                 }
                 GetPrivateProfileString("machine_C1", "demandorder", "", Value, 100, CKeyCfg.FILENAME);
                 if ("" != Value.ToString())
                 {
-                    m_keycgf.m_nDemandOrder = Convert.ToInt32(Value.ToString());
+                    m_keycfg.m_nDemandOrder = Convert.ToInt32(Value.ToString());
                 }
                 GetPrivateProfileString("machine_C1", "type", "", Value, 100, CKeyCfg.FILENAME);
                 if ("" != Value.ToString())
                 {
-                    m_keycgf.m_nType = Convert.ToInt32(Value.ToString());
-                    m_nMachineType = m_keycgf.m_nType;
+                    m_keycfg.m_nType = Convert.ToInt32(Value.ToString());
+                    m_nMachineType = m_keycfg.m_nType;
                 }
 
-                m_keycgf.m_szOrder[0] = OrderONE(m_keycgf.m_nAttentionOrder, m_keycgf.m_nTableNameOrder, m_keycgf.m_nDemandOrder);
-                m_keycgf.m_szOrder[1] = OrderTWO(m_keycgf.m_nAttentionOrder, m_keycgf.m_nTableNameOrder, m_keycgf.m_nDemandOrder);
-                m_keycgf.m_szOrder[2] = OrderTHREE(m_keycgf.m_nAttentionOrder, m_keycgf.m_nTableNameOrder, m_keycgf.m_nDemandOrder);
+                m_keycfg.m_szOrder[0] = OrderONE(m_keycfg.m_nAttentionOrder, m_keycfg.m_nTableNameOrder, m_keycfg.m_nDemandOrder);
+                m_keycfg.m_szOrder[1] = OrderTWO(m_keycfg.m_nAttentionOrder, m_keycfg.m_nTableNameOrder, m_keycfg.m_nDemandOrder);
+                m_keycfg.m_szOrder[2] = OrderTHREE(m_keycfg.m_nAttentionOrder, m_keycfg.m_nTableNameOrder, m_keycfg.m_nDemandOrder);
             }
             catch (Exception ex)
             {
@@ -605,16 +605,16 @@ namespace CallMode
             m_datatbTreatGrid.Columns.Add(new DataColumn("calldemand", typeof(string)));
             m_datatbTreatGrid.Columns.Add(new DataColumn("calltime", typeof(string)));
 
-            m_datatMessagebGrid = new System.Data.DataTable();
-            m_datatMessagebGrid.Columns.Add(new DataColumn("msg", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("tableno", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("demandnow", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("calltimes", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("begintime", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("lasttime", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("overtime", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("totaltime", typeof(string)));
-            m_datatMessagebGrid.Columns.Add(new DataColumn("grade", typeof(string)));
+            m_datatbMessageGrid = new System.Data.DataTable();
+            m_datatbMessageGrid.Columns.Add(new DataColumn("msg", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("tableno", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("demandnow", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("calltimes", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("begintime", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("lasttime", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("overtime", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("totaltime", typeof(string)));
+            m_datatbMessageGrid.Columns.Add(new DataColumn("grade", typeof(string)));
         }
 
         // 转义SQL字符串中的单引号
@@ -1152,7 +1152,7 @@ namespace CallMode
         void GetNoFinishCallMessage()
         {
             m_strSql = "select [msg],[tableno],[demandnow],[calltimes],[begintime],[lasttime],[overtime],[totaltime],[grade]  from  tb_callmessage where oflag=0";
-            m_io_db.exec_sql(ref m_datatMessagebGrid, m_strSql);
+            m_io_db.exec_sql(ref m_datatbMessageGrid, m_strSql);
 
             RefreshDataGridData();
             RefreshCallMessageDataGridData();
@@ -1183,8 +1183,8 @@ namespace CallMode
             InitializeComponent();
             m_szTextSound = new string[3];
 
-            m_keycgf = new CKeyCfg();
-            m_keycgf.m_strKeyWord = new string[6];
+            m_keycfg = new CKeyCfg();
+            m_keycfg.m_strKeyWord = new string[6];
             m_listCallMessageItem = new List<CallMessageItem>();
             m_listReminder = new List<CallMessageItem>();
             m_listGradeItem = new List<SYS_Library.CScore_Item>();
@@ -1275,7 +1275,7 @@ namespace CallMode
                     CTreatMSG item = new CTreatMSG();
                     CallMessageItem calltemp = new CallMessageItem();
 
-                    int nmemeberid = 0;
+                    int nmemberid = 0;
 
                     if ("" != datatbTable.Rows[j][1].ToString())
                     {
@@ -1290,7 +1290,7 @@ namespace CallMode
                     }
                     if ("" != datatbTable.Rows[j][8].ToString())
                     {
-                        nmemeberid = Convert.ToInt32(datatbTable.Rows[j][8].ToString());
+                        nmemberid = Convert.ToInt32(datatbTable.Rows[j][8].ToString());
                     }
                     item.strbtname = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DG_Treat_btDetailed", m_dicLanguage).ToString();
                     item.strbegintime = datatbTable.Rows[j][6].ToString();
@@ -1306,7 +1306,7 @@ namespace CallMode
                     calltemp.lastremindertime = item.strcalltime;
                     calltemp.lasttime = item.strcalltime;
                     calltemp.overtime = "";
-                    calltemp.memberid = nmemeberid;
+                    calltemp.memberid = nmemberid;
                     calltemp.membername = item.strWaiter;
                     calltemp.tableno = item.strtableno;
                     calltemp.tablename = item.strtablename;
@@ -1381,7 +1381,7 @@ namespace CallMode
 
             if ( bComand > 0 && bComand < 7 )
             {
-                item.strcalldemand = m_keycgf.m_strKeyWord[bComand-1];
+                item.strcalldemand = m_keycfg.m_strKeyWord[bComand-1];
             }
 
             item.cEvent = bComand;
@@ -1398,10 +1398,10 @@ namespace CallMode
                 item.strtablename = tableitem.tablename;
             }
             m_lbText = string.Format("{0}{1}", show, item.strcalldemand);
-            m_strWaiterNote = m_keycgf.m_strAttention;
-            m_szTextSound[m_keycgf.m_szOrder[0]] = m_strWaiterNote;
-            m_szTextSound[m_keycgf.m_szOrder[1]] = show;
-            m_szTextSound[m_keycgf.m_szOrder[2]] = item.strcalldemand;
+            m_strWaiterNote = m_keycfg.m_strAttention;
+            m_szTextSound[m_keycfg.m_szOrder[0]] = m_strWaiterNote;
+            m_szTextSound[m_keycfg.m_szOrder[1]] = show;
+            m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             string strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
             item.strShoundText = strspText;
             item.nEvent = bComand;
@@ -1474,7 +1474,7 @@ namespace CallMode
 
             if ( bComand > 0 && bComand < 7 )
             {
-                item.strcalldemand = m_keycgf.m_strKeyWord[bComand-1];
+                item.strcalldemand = m_keycfg.m_strKeyWord[bComand-1];
             }
 
             item.cEvent = bComand;
@@ -1491,10 +1491,10 @@ namespace CallMode
                 item.strtablename = tableitem.tablename;
             }
             m_lbText = string.Format("{0}{1}", show, item.strcalldemand);
-            m_strWaiterNote = m_keycgf.m_strAttention;
-            m_szTextSound[m_keycgf.m_szOrder[0]] = m_strWaiterNote;
-            m_szTextSound[m_keycgf.m_szOrder[1]] = show;
-            m_szTextSound[m_keycgf.m_szOrder[2]] = item.strcalldemand;
+            m_strWaiterNote = m_keycfg.m_strAttention;
+            m_szTextSound[m_keycfg.m_szOrder[0]] = m_strWaiterNote;
+            m_szTextSound[m_keycfg.m_szOrder[1]] = show;
+            m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
             item.strShoundText = strspText;
             item.nEvent = bComand;
@@ -1574,7 +1574,7 @@ namespace CallMode
 
             if (nTableNO > 0 && nTableNO < 7)
             {
-                item.strcalldemand = m_keycgf.m_strKeyWord[nTableNO - 1];
+                item.strcalldemand = m_keycfg.m_strKeyWord[nTableNO - 1];
             }
 
             item.cEvent = (byte)nTableNO;
@@ -1592,10 +1592,10 @@ namespace CallMode
                 item.strtablename = tableitem.tablename;
             }
             m_lbText = string.Format("{0}{1}", strtemp, item.strcalldemand);
-            m_strWaiterNote = m_keycgf.m_strAttention;
-            m_szTextSound[m_keycgf.m_szOrder[0]] = m_strWaiterNote;
-            m_szTextSound[m_keycgf.m_szOrder[1]] = strtemp;
-            m_szTextSound[m_keycgf.m_szOrder[2]] = item.strcalldemand;
+            m_strWaiterNote = m_keycfg.m_strAttention;
+            m_szTextSound[m_keycfg.m_szOrder[0]] = m_strWaiterNote;
+            m_szTextSound[m_keycfg.m_szOrder[1]] = strtemp;
+            m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
             item.strShoundText = strspText;
 
@@ -1829,11 +1829,11 @@ namespace CallMode
         void OnbtDetailClick(object sender, RoutedEventArgs e)
         {
             Button btn = (Button)sender;
-            string btnTaq = btn.Tag.ToString();
+            string btnTag = btn.Tag.ToString();
             int ntableno = 0;
-            if ("" != btnTaq)
+            if ("" != btnTag)
             {
-                ntableno = Convert.ToInt32(btnTaq);
+                ntableno = Convert.ToInt32(btnTag);
                 ntableno = ntableno - 1;
             }
 
@@ -2028,11 +2028,11 @@ namespace CallMode
         void btRemoveMsg_Click(object sender, RoutedEventArgs e)
         {
             Button btnRemoveMsg = (Button)sender;
-            string btnTaq = btnRemoveMsg.Tag.ToString();
+            string btnTag = btnRemoveMsg.Tag.ToString();
             int ntableno = 0;
-            if ("" != btnTaq)
+            if ("" != btnTag)
             {
-                ntableno = Convert.ToInt32(btnTaq);
+                ntableno = Convert.ToInt32(btnTag);
             }
 
             if (ntableno >= 0)

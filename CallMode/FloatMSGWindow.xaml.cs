@@ -83,7 +83,7 @@ namespace CallMode
         #region 计算汉字个数的辅助计算
 
 
-        private int GetAsinCount(string strData)
+        private int GetAsciiCount(string strData)
         {
             if (null == strData)
             {
@@ -307,7 +307,7 @@ namespace CallMode
         {
             double nFontSize = lbMSG1.FontSize;
             double nSize = this.Width;
-            double nAndwSize = 0;
+            double nTextWidth = 0;
 
             int size = m_listMSG.Count;
             int n = m_listMSG.Count - MAXSIZE;
@@ -321,7 +321,7 @@ namespace CallMode
                 {
                     continue;
                 }
-                int nEnCount = GetAsinCount(m_szStrMSG[i]);
+                int nEnCount = GetAsciiCount(m_szStrMSG[i]);
                 int nCnCount = 0;
 
                 nCnCount = m_szStrMSG[i].Length - nEnCount;
@@ -335,8 +335,8 @@ namespace CallMode
                     nEnCount = nEnCount / 2 + 1;
                 }
 
-                nAndwSize = nFontSize * (nEnCount + nCnCount);
-                if (nSize < nAndwSize) // 滚动
+                nTextWidth = nFontSize * (nEnCount + nCnCount);
+                if (nSize < nTextWidth) // 滚动
                 {
                     m_szStrMSG[i] = m_szStrMSG[i].Substring(1, m_szStrMSG[i].Length - 1) + m_szStrMSG[i].Substring(0, 1);
                 }
@@ -387,7 +387,7 @@ namespace CallMode
                 n = 0;
                 double nWidth = this.Width; // 计算窗口的宽度
                 double nFontSize = lbMSG1.FontSize;
-                double nAndwSize = 0;
+                double nTextWidth = 0;
 
                 int nCount = (int)(nWidth / nFontSize);  // 按英文字的数目进行计数
                 string strData = "";
@@ -415,7 +415,7 @@ namespace CallMode
 
                     m_nMSG[i] = count; // 记录信息的顺序
 
-                    int nEnCount = GetAsinCount(m_szStrMSG[i]);
+                    int nEnCount = GetAsciiCount(m_szStrMSG[i]);
                     int nCnCount = 0;
                     nCnCount = m_szStrMSG[i].Length - nEnCount;
 
@@ -428,9 +428,9 @@ namespace CallMode
                         nEnCount = nEnCount / 2 + 1;
                     }
 
-                    nAndwSize = nFontSize * (nCnCount + nEnCount);
+                    nTextWidth = nFontSize * (nCnCount + nEnCount);
 
-                    if (nWidth < nAndwSize)
+                    if (nWidth < nTextWidth)
                     {
                         m_szStrMSG[i] = "  " + m_szStrMSG[i] + strData;
                     }

@@ -30,7 +30,7 @@ namespace CallMode
         private string m_strTableOrder_h;
         private string m_strAttentionDFValue;
         private string m_strAttentionDFValue_h;
-        CSysCfg m_syscgf;
+        CSysCfg m_syscfg;
         private Dictionary<string, object> m_DictionaryMessageBox;
 
         public PramaSetting()
@@ -44,10 +44,10 @@ namespace CallMode
             comboboxAttentionOrder.Items.Add("2");
             comboboxAttentionOrder.Items.Add("3");
             comboboxAttentionOrder.SelectedIndex = 0;
-            comboboxTablenNameOrder.Items.Add("1");
-            comboboxTablenNameOrder.Items.Add("2");
-            comboboxTablenNameOrder.Items.Add("3");
-            comboboxTablenNameOrder.SelectedIndex = 1;
+            comboboxTableNameOrder.Items.Add("1");
+            comboboxTableNameOrder.Items.Add("2");
+            comboboxTableNameOrder.Items.Add("3");
+            comboboxTableNameOrder.SelectedIndex = 1;
             comboboxDemandOrder.Items.Add("1");
             comboboxDemandOrder.Items.Add("2");
             comboboxDemandOrder.Items.Add("3");
@@ -59,7 +59,7 @@ namespace CallMode
             this.InitializeComponent();
             m_strKeyDFValue = new string[m_nKeyCount];
             m_strKeyDFValue_h = new string[m_nKeyCount];
-            m_syscgf = new CSysCfg();
+            m_syscfg = new CSysCfg();
             m_DictionaryMessageBox = new Dictionary<string, object>();
             InitComboBox();
             WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
@@ -69,50 +69,50 @@ namespace CallMode
         {
             StringBuilder temp = new StringBuilder(100);
             GetPrivateProfileString("machine_C1", "key1", m_strKey1DFValue, temp, 100, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey1Word = temp.ToString();
+            m_syscfg.m_strKey1Word = temp.ToString();
             GetPrivateProfileString("machine_C1", "key2", m_strKey2DFValue, temp, 100, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey2Word = temp.ToString();
+            m_syscfg.m_strKey2Word = temp.ToString();
             GetPrivateProfileString("machine_C1", "key3", m_strKey3DFValue, temp, 100, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey3Word = temp.ToString();
+            m_syscfg.m_strKey3Word = temp.ToString();
             GetPrivateProfileString("machine_C1", "key4", m_strKey4DFValue, temp, 100, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey4Word = temp.ToString();
+            m_syscfg.m_strKey4Word = temp.ToString();
             GetPrivateProfileString("machine_C1", "key5", m_strKey5DFValue, temp, 100, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey5Word = temp.ToString();
+            m_syscfg.m_strKey5Word = temp.ToString();
             GetPrivateProfileString("machine_C1", "key6", m_strKey6DFValue, temp, 100, CSysCfg.GetINIPath());
-            m_syscgf.m_strKey6Word = temp.ToString();
+            m_syscfg.m_strKey6Word = temp.ToString();
             GetPrivateProfileString("machine_C1", "attention", m_strAttentionDFValue, temp, 100, CSysCfg.GetINIPath());
-            m_syscgf.m_strAttention = temp.ToString();
+            m_syscfg.m_strAttention = temp.ToString();
             GetPrivateProfileString("machine_C1", "attentionorder", "", temp, 100, CSysCfg.GetINIPath());
             if ("" != temp.ToString())
             {
-                m_syscgf.m_nAttentionOrder = Convert.ToInt32(temp.ToString());
+                m_syscfg.m_nAttentionOrder = Convert.ToInt32(temp.ToString());
             }
             GetPrivateProfileString("machine_C1", "tablenameorder", "", temp, 100, CSysCfg.GetINIPath());
             if ("" != temp.ToString())
             {
-                m_syscgf.m_nTableNameOrder = Convert.ToInt32(temp.ToString());
+                m_syscfg.m_nTableNameOrder = Convert.ToInt32(temp.ToString());
             }
             GetPrivateProfileString("machine_C1", "demandorder", "", temp, 100, CSysCfg.GetINIPath());
             if ("" != temp.ToString())
             {
-                m_syscgf.m_nDemandOrder = Convert.ToInt32(temp.ToString());
+                m_syscfg.m_nDemandOrder = Convert.ToInt32(temp.ToString());
             }
             GetPrivateProfileString("machine_C1", "type", "", temp, 100, CSysCfg.GetINIPath());
             if ("" != temp.ToString())
             {
-                m_syscgf.m_nType = Convert.ToInt32(temp.ToString());
+                m_syscfg.m_nType = Convert.ToInt32(temp.ToString());
             }
-            comboboxType.SelectedIndex = m_syscgf.m_nType;
-            textKey1.Text = m_syscgf.m_strKey1Word;
-            textKey2.Text = m_syscgf.m_strKey2Word;
-            textKey3.Text = m_syscgf.m_strKey3Word;
-            textKey4.Text = m_syscgf.m_strKey4Word;
-            textKey5.Text = m_syscgf.m_strKey5Word;
-            textKey6.Text = m_syscgf.m_strKey6Word;
-            TextAttention.Text = m_syscgf.m_strAttention;
-            comboboxAttentionOrder.SelectedIndex = m_syscgf.m_nAttentionOrder;
-            comboboxTablenNameOrder.SelectedIndex = m_syscgf.m_nTableNameOrder;
-            comboboxDemandOrder.SelectedIndex = m_syscgf.m_nDemandOrder;
+            comboboxType.SelectedIndex = m_syscfg.m_nType;
+            textKey1.Text = m_syscfg.m_strKey1Word;
+            textKey2.Text = m_syscfg.m_strKey2Word;
+            textKey3.Text = m_syscfg.m_strKey3Word;
+            textKey4.Text = m_syscfg.m_strKey4Word;
+            textKey5.Text = m_syscfg.m_strKey5Word;
+            textKey6.Text = m_syscfg.m_strKey6Word;
+            TextAttention.Text = m_syscfg.m_strAttention;
+            comboboxAttentionOrder.SelectedIndex = m_syscfg.m_nAttentionOrder;
+            comboboxTableNameOrder.SelectedIndex = m_syscfg.m_nTableNameOrder;
+            comboboxDemandOrder.SelectedIndex = m_syscfg.m_nDemandOrder;
         }
 
         private void SaveParamData()
@@ -133,7 +133,7 @@ namespace CallMode
             WritePrivateProfileString("machine_C1", "attention", temp, CSysCfg.GetINIPath());
             temp = comboboxAttentionOrder.SelectedIndex.ToString();
             WritePrivateProfileString("machine_C1", "attentionorder", temp, CSysCfg.GetINIPath());
-            temp = comboboxTablenNameOrder.SelectedIndex.ToString();
+            temp = comboboxTableNameOrder.SelectedIndex.ToString();
             WritePrivateProfileString("machine_C1", "tablenameorder", temp, CSysCfg.GetINIPath());
             temp = comboboxDemandOrder.SelectedIndex.ToString();
             WritePrivateProfileString("machine_C1", "demandorder", temp, CSysCfg.GetINIPath());

@@ -14,7 +14,7 @@ namespace CallMode
         #region 成员变量
         private TableManagerCtl m_dlgTableManage;
         private string m_strDBType;
-        private string m_strAccessFileNmae;
+        private string m_strAccessFileName;
         private int m_nLanguage;
         private int m_nType;
         private SYS_Library.GetTableListDataEventHandler m_GetTableListDataEv;
@@ -27,7 +27,7 @@ namespace CallMode
         }
         public TableManagement(string strAccessFileName)
         {
-            m_strAccessFileNmae = strAccessFileName;
+            m_strAccessFileName = strAccessFileName;
             Init();
         }
         private void Init()
@@ -36,7 +36,7 @@ namespace CallMode
             m_nLanguage = 0;
             m_nType = 0;
 
-            m_dlgTableManage = new TableManagerCtl(m_strAccessFileNmae);
+            m_dlgTableManage = new TableManagerCtl(m_strAccessFileName);
             m_dlgTableManage.ChangeLanguage(m_nLanguage, m_nType);
             gridMain.Children.Add(m_dlgTableManage);
            

@@ -27,7 +27,7 @@ namespace Restore
         private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string settingIniPath);
 
         private List<String> m_listFileName;
-        private string m_strModlePath;
+        private string m_strModePath;
         private string m_strBackFile;
         private string m_strDBFileName;
         //1.0没用
@@ -86,7 +86,7 @@ namespace Restore
             KillProcess("CallManageSYS");
             Thread.Sleep(1000);
 
-            m_strModlePath = szConfig[0];
+            m_strModePath = szConfig[0];
             m_strBackFile = szConfig[1];
 
             m_dicRcv = ResPacker.GetAllResources(m_strBackFile);
@@ -115,7 +115,7 @@ namespace Restore
                 if ("" != strKey)
                 {
 
-                    string strCurWriteFile = m_strModlePath + "\\" + strKey;
+                    string strCurWriteFile = m_strModePath + "\\" + strKey;
                     
                     object objVal = m_dicRcv[strKey];
 
@@ -151,17 +151,17 @@ namespace Restore
             // 更新系统配置   更新mdb目标路径 CallManageSYS.ini
             // keyDB = "accessfilename"
             // DB Path = "D:\callmanagesys\CallManageSYS.mdb"
-            string strSettingIni = m_strModlePath + "\\CallManageSYS.ini";
+            string strSettingIni = m_strModePath + "\\CallManageSYS.ini";
             string strDBName="";
             if ("" != m_strDBFileName)
             {
-                strDBName = m_strModlePath + "\\" + m_strDBFileName;
+                strDBName = m_strModePath + "\\" + m_strDBFileName;
 
                 
 
             }
             else {
-                m_strDBFileName = m_strModlePath+"CallManageSYS.mdb";
+                m_strDBFileName = m_strModePath+"CallManageSYS.mdb";
             
             }
 
