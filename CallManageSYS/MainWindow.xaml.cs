@@ -94,7 +94,7 @@ namespace CallManageSYS
         const uint ES_DISPLAY_REQUIRED = 0x00000002;
         const uint ES_CONTINUOUS = 0x80000000;
         private string m_strStatus;
-        private bool m_bConnet;
+        private bool m_bConnect;
         private string m_strStatusImage;
         private string m_strStatusConnect;
         private string m_strStatusDisconnect;
@@ -199,7 +199,7 @@ namespace CallManageSYS
             }
         }
 
-        private void ChangThisWindowsLanguage(Dictionary<string, object> dicLanguage)
+        private void ChangeThisWindowsLanguage(Dictionary<string, object> dicLanguage)
         {
             this.Title = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("WindowTitle", dicLanguage).ToString();
             this.menuFile.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MenuItem_File", dicLanguage).ToString();
@@ -228,7 +228,7 @@ namespace CallManageSYS
             this.menuMaintain.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MenuItem_Maintain", dicLanguage).ToString();
             this.menuHelpBook.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MenuItem_HelpBook", dicLanguage).ToString();
 
-            if (this.m_bConnet)
+            if (this.m_bConnect)
             {
                 m_strStatus = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("Status_USBconnect", dicLanguage).ToString();
                 m_strStatusImage = m_strStatusConnect;
@@ -245,7 +245,7 @@ namespace CallManageSYS
         /// 窗口切换语言
         /// </summary>
         /// <param name="nLanguage">语言标识</param>
-        private void ChangThisWindowsLanguage(int nLanguage)
+        private void ChangeThisWindowsLanguage(int nLanguage)
         {
             this.Title = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("WindowTitle", m_dictionaryLanguage[nLanguage]).ToString();
             this.menuFile.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MenuItem_File", m_dictionaryLanguage[nLanguage]).ToString();
@@ -274,7 +274,7 @@ namespace CallManageSYS
             this.menuMaintain.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MenuItem_Maintain", m_dictionaryLanguage[nLanguage]).ToString();
             this.menuHelpBook.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MenuItem_HelpBook", m_dictionaryLanguage[nLanguage]).ToString();
 
-            if (this.m_bConnet)
+            if (this.m_bConnect)
             {
                 m_strStatus = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("Status_USBconnect", m_dictionaryLanguage[m_nLanguage]).ToString();
                 m_strStatusImage = m_strStatusConnect;
@@ -321,7 +321,7 @@ namespace CallManageSYS
             }
             try
             {
-                ChangThisWindowsLanguage(m_dicLanguage);
+                ChangeThisWindowsLanguage(m_dicLanguage);
                 object[] param = new object[] { nLanguage, m_nMachineType };
                 int windowCells = this.dockLayoutPane.Children.Count;
                 for (int cell = 0; cell < windowCells; cell++)
@@ -403,7 +403,7 @@ namespace CallManageSYS
             m_log = new LogClass();
             m_SerialPort = new SerialPort();
             m_bWork = false;
-            m_bConnet = false;
+            m_bConnect = false;
             m_bExit = false;
             m_strStatusDisconnect = string.Format("{0}\\res\\usb_disconnect.png",CSysCfg.GetModePath());
             m_strStatusConnect = string.Format("{0}\\res\\usb_connect.png", CSysCfg.GetModePath());
@@ -451,7 +451,7 @@ namespace CallManageSYS
             SetWorkStatus();
             this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
             this.WindowState = WindowState.Maximized;
-            StarTimeTick();
+            StartTimeTick();
             m_dtGetDataTimer.Tick += new EventHandler(OpenComAgain);
             m_dtGetDataTimer.Interval = new TimeSpan(0, 0, 2);
             m_dtGetDataTimer.Start();
@@ -462,7 +462,7 @@ namespace CallManageSYS
         /// <summary>
         /// 启动定时器，数据库容量监测
         /// </summary>
-        private void StarTimeTick()
+        private void StartTimeTick()
         {
             m_dtCheckDBTimer.Tick += new EventHandler(TimeTickFun);
             m_dtCheckDBTimer.Interval = new TimeSpan(0, 0, 1);
@@ -474,7 +474,7 @@ namespace CallManageSYS
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void OnChangLanguageCH(object sender, RoutedEventArgs e)
+        private void OnChangeLanguageCH(object sender, RoutedEventArgs e)
         {
             this.m_nLanguage = 0;
             ChangeLanguage(m_nLanguage);
@@ -486,7 +486,7 @@ namespace CallManageSYS
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void OnChangLanguageEN(object sender, RoutedEventArgs e)
+        private void OnChangeLanguageEN(object sender, RoutedEventArgs e)
         {
             this.m_nLanguage = 1;
             ChangeLanguage(m_nLanguage);
@@ -553,7 +553,7 @@ namespace CallManageSYS
                 if (m_SerialPort.IsOpen == true)
                 {
                     m_strStatus = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("Status_USBconnect", m_dictionaryLanguage[m_nLanguage]).ToString();
-                    m_bConnet = true;
+                    m_bConnect = true;
                     m_strStatusImage = m_strStatusConnect;
                     m_bWork = true;
                 }
@@ -561,7 +561,7 @@ namespace CallManageSYS
                 {
                     m_SerialPort.Open();
                     m_strStatus = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("Status_USBconnect", m_dictionaryLanguage[m_nLanguage]).ToString();
-                    m_bConnet = true;
+                    m_bConnect = true;
                     m_strStatusImage = m_strStatusConnect;
                     m_bWork = true;
                 }
@@ -569,7 +569,7 @@ namespace CallManageSYS
             catch (Exception)
             {
                 m_strStatus = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("Status_USBdisconnect", m_dictionaryLanguage[m_nLanguage]).ToString();
-                m_bConnet = false;
+                m_bConnect = false;
                 m_bWork = false;
                 m_strStatusImage = m_strStatusDisconnect;
             }
@@ -839,7 +839,7 @@ namespace CallManageSYS
                 m_bWork = false;
                 m_SerialPort.Close();
                 SetWorkStatus();
-                m_bConnet = false;
+                m_bConnect = false;
                 ChangeLanguage(m_nLanguage);
             }
         }
@@ -1025,7 +1025,7 @@ namespace CallManageSYS
                 {
                     m_SerialPort.Open();
                     m_bWork = true;
-                    m_bConnet = true;
+                    m_bConnect = true;
                     m_dtGetDataTimer.Start();
                 }
                 catch (Exception)
@@ -1034,7 +1034,7 @@ namespace CallManageSYS
                     string msg= XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MSG_opencomfail", m_dicLanguage).ToString();
                     msgBox.Show(msg,
                         XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("msg_dlgYes", m_dicLanguage).ToString());
-                    m_bConnet = false;
+                    m_bConnect = false;
                     m_bWork = false;
                 }
                 SetWorkStatus();

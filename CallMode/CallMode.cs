@@ -358,12 +358,12 @@ namespace CallMode
         [DllImport("kernel32")]
         private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string settingIniPath); 
 
-        void ShowControlTile(int nIndex = 0)
+        void ShowControlTitle(int nIndex = 0)
         {
             m_strWaiterNote = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("SP_Service_Message", m_DictionaryLanguage[nIndex]).ToString();
             m_strNO = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("SP_Service_NO", m_DictionaryLanguage[nIndex]).ToString();
             string strText = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btMenu", m_DictionaryLanguage[nIndex]).ToString();
-            btMune.Content = strText; 
+            btMenu.Content = strText; 
             strText = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btUp", m_DictionaryLanguage[nIndex]).ToString();
             btUp.Content = strText;
             strText = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btDown", m_DictionaryLanguage[nIndex]).ToString();
@@ -409,12 +409,12 @@ namespace CallMode
                 lbMessage.FontFamily = new FontFamily("SimSun");
             }
         }
-        void ShowControlTile(Dictionary<string, object> dic)
+        void ShowControlTitle(Dictionary<string, object> dic)
         {
             m_strWaiterNote = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("SP_Service_Message", dic).ToString();
             m_strNO = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("SP_Service_NO", dic).ToString();
             string strText = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btMenu", dic).ToString();
-            btMune.Content = strText;
+            btMenu.Content = strText;
             strText = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btUp", dic).ToString();
             btUp.Content = strText;
             strText = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btDown", dic).ToString();
@@ -479,7 +479,7 @@ namespace CallMode
                     m_dicLanguage = m_DictionaryLanguage[m_nLanguage]; 
                 }
 
-                ShowControlTile(m_dicLanguage);
+                ShowControlTitle(m_dicLanguage);
 
                 GetKeyShowTextParam();
             }
@@ -753,7 +753,7 @@ namespace CallMode
 
             return strDifference;
         }
-        int GetGreat( int nSeconds, ref string strName )
+        int GetGrade( int nSeconds, ref string strName )
         {
             int nRet = 0;
 
@@ -822,7 +822,7 @@ namespace CallMode
                         item.oflag = 1;
                         item.overtime = msg.strcalltime;
                         item.totaltime = CalculateTime(item.begintime, item.overtime);
-                        item.score = GetGreat(Convert.ToInt32(item.totaltime), ref item.grade);
+                        item.score = GetGrade(Convert.ToInt32(item.totaltime), ref item.grade);
 
                         // 清除提醒
                         foreach (CallMessageItem reminder in m_listReminder)
@@ -1358,10 +1358,10 @@ namespace CallMode
         }
 
         #region 告诉C1处理协议
-        void OnC1ProcotolData(byte[] pData, int nDataLen)
+        void OnC1ProtocolData(byte[] pData, int nDataLen)
         {
             ushort head, tail, cID;
-            byte bComand;
+            byte bCommand;
             string show;
 
             head = pData[0];
@@ -1373,18 +1373,18 @@ namespace CallMode
             tail |= pData[6];
             cID = (ushort)((pData[2] << 8) | (pData[3]));
 
-            bComand = pData[4];
+            bCommand = pData[4];
 
             CTreatMSG item = new CTreatMSG();
             item.strbtname = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DG_Treat_btDetailed", m_dicLanguage).ToString();
             item.strbtremove = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btRemove", m_dicLanguage).ToString();
 
-            if ( bComand > 0 && bComand < 7 )
+            if ( bCommand > 0 && bCommand < 7 )
             {
-                item.strcalldemand = m_keycfg.m_strKeyWord[bComand-1];
+                item.strcalldemand = m_keycfg.m_strKeyWord[bCommand-1];
             }
 
-            item.cEvent = bComand;
+            item.cEvent = bCommand;
 
             show = string.Format("{0:D3}", cID);
             TableItem tableitem = new TableItem();
@@ -1404,11 +1404,11 @@ namespace CallMode
             m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             string strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
             item.strShoundText = strspText;
-            item.nEvent = bComand;
+            item.nEvent = bCommand;
             item.ntableno = cID;
 
             //  重复呼叫不处理
-            if (8 != bComand && true == CheckMSG_ISINLIST(item))
+            if (8 != bCommand && true == CheckMSG_ISINLIST(item))
             {
                 return;
             }
@@ -1420,7 +1420,7 @@ namespace CallMode
                 SYS_Library.CFloatingMSG floatshow = new SYS_Library.CFloatingMSG();
                 floatshow.tableno = cID;
                 floatshow.message = m_lbText;
-                floatshow.cEvent = bComand;
+                floatshow.cEvent = bCommand;
                 m_FloatShowMSG.AddMSG(floatshow);
                 m_FloatShowMSG.ShowMSG();
             }
@@ -1450,10 +1450,10 @@ namespace CallMode
         #endregion
 
         #region 告诉C1999机器处理协议
-        void OnC1999ProcotolData(byte[] pData, int nDataLen)
+        void OnC1999ProtocolData(byte[] pData, int nDataLen)
         {
             ushort head, tail, cID;
-            byte bComand;
+            byte bCommand;
             string show;
             string strspText;
 
@@ -1466,18 +1466,18 @@ namespace CallMode
             tail |= pData[6];
             cID = (ushort)((pData[2] << 8) | (pData[3]));
 
-            bComand = pData[4];
+            bCommand = pData[4];
 
             CTreatMSG item = new CTreatMSG();
             item.strbtname = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DG_Treat_btDetailed", m_dicLanguage).ToString();
             item.strbtremove = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btRemove", m_dicLanguage).ToString();
 
-            if ( bComand > 0 && bComand < 7 )
+            if ( bCommand > 0 && bCommand < 7 )
             {
-                item.strcalldemand = m_keycfg.m_strKeyWord[bComand-1];
+                item.strcalldemand = m_keycfg.m_strKeyWord[bCommand-1];
             }
 
-            item.cEvent = bComand;
+            item.cEvent = bCommand;
 
             show = string.Format("{0:X4}", cID);
             TableItem tableitem = new TableItem();
@@ -1497,11 +1497,11 @@ namespace CallMode
             m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
             item.strShoundText = strspText;
-            item.nEvent = bComand;
+            item.nEvent = bCommand;
             item.ntableno = cID;
 
             //  重复呼叫不处理
-            if (8 != bComand && true == CheckMSG_ISINLIST(item))
+            if (8 != bCommand && true == CheckMSG_ISINLIST(item))
             {
                 return;
             }
@@ -1512,7 +1512,7 @@ namespace CallMode
                 SYS_Library.CFloatingMSG floatshow = new SYS_Library.CFloatingMSG();
                 floatshow.tableno = cID;
                 floatshow.message = m_lbText;
-                floatshow.cEvent = bComand;
+                floatshow.cEvent = bCommand;
                 m_FloatShowMSG.AddMSG(floatshow);
                 m_FloatShowMSG.ShowMSG();
             }
@@ -1544,12 +1544,12 @@ namespace CallMode
         #endregion
 
         #region 告诉C1999Char机器处理协议
-        void OnC1999CharProcotolData(byte[] pData, int nDataLen)
+        void OnC1999CharProtocolData(byte[] pData, int nDataLen)
         {
             ushort head, tail;
             byte[] rg1 = new byte[4];
             int nTableNO = 0;
-            byte bComand;
+            byte bCommand;
 			string strspText;
 
 			head = pData[0];
@@ -1565,8 +1565,8 @@ namespace CallMode
             rg1[2] = pData[4];
             rg1[3] = pData[5];
 
-            bComand = pData[6];
-            nTableNO = Convert.ToInt32(bComand-48);
+            bCommand = pData[6];
+            nTableNO = Convert.ToInt32(bCommand-48);
 
             CTreatMSG item = new CTreatMSG();
             item.strbtname = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DG_Treat_btDetailed", m_dicLanguage).ToString();
@@ -1599,11 +1599,11 @@ namespace CallMode
             strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
             item.strShoundText = strspText;
 
-            item.nEvent = bComand;
+            item.nEvent = bCommand;
             item.ntableno = ntableno;
 
             //  重复呼叫不处理
-            if (8 != bComand && true == CheckMSG_ISINLIST(item))
+            if (8 != bCommand && true == CheckMSG_ISINLIST(item))
             {
                 return;
             }
@@ -1667,15 +1667,15 @@ namespace CallMode
                 }
                 if (HEAD_DATA_C1 == pData[0])
                 {
-                    OnC1ProcotolData(pData, nDataLen);
+                    OnC1ProtocolData(pData, nDataLen);
                 }
                 else if (HEAD_DATA_C1999 == pData[0])
                 {
-                    OnC1999ProcotolData(pData, nDataLen);
+                    OnC1999ProtocolData(pData, nDataLen);
                 }
                 else if (HEAD_DATA_CHAR_C1999 == head)
                 {
-                    OnC1999CharProcotolData(pData, nDataLen);
+                    OnC1999CharProtocolData(pData, nDataLen);
                 }
             }
             catch (System.Exception ex)
@@ -1714,7 +1714,7 @@ namespace CallMode
                 SYS_Library.LogClass.G_WriteLogFile(error);
             }
         }
-        void OnbtMuneClick(object sender, RoutedEventArgs e)
+        void OnbtMenuClick(object sender, RoutedEventArgs e)
         {
         }
         void OnCheckBoxClick(object sender, RoutedEventArgs e)
@@ -1796,10 +1796,10 @@ namespace CallMode
         }
         void OnbtSettingClick(object sender, RoutedEventArgs e)
         {
-            PramaSetting pramasetting = new PramaSetting();
-            pramasetting.ChangeLanguage(m_nLanguage, m_DictionaryLanguage[m_nLanguage],m_DictionaryLanguage_h[m_nLanguage]);
-            pramasetting.GetParamData();
-            pramasetting.ShowDialog();
+            ParamSetting paramSetting = new ParamSetting();
+            paramSetting.ChangeLanguage(m_nLanguage, m_DictionaryLanguage[m_nLanguage],m_DictionaryLanguage_h[m_nLanguage]);
+            paramSetting.GetParamData();
+            paramSetting.ShowDialog();
 
             GetKeyShowTextParam();
         }

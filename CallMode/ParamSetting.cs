@@ -9,7 +9,7 @@ using XmlToDictionary;
 
 namespace CallMode
 {
-    public partial class PramaSetting : Window
+    public partial class ParamSetting : Window
     {
         [DllImport("kernel32")]
         extern static long WritePrivateProfileString(string section, string key, string val, string settingIniPath);
@@ -33,7 +33,7 @@ namespace CallMode
         CSysCfg m_syscfg;
         private Dictionary<string, object> m_DictionaryMessageBox;
 
-        public PramaSetting()
+        public ParamSetting()
         {
             Init();
         }

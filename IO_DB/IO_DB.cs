@@ -12,7 +12,7 @@ namespace IO_DB
 
         }
 
-        public io_db(string strConnetion, string strDBType = "sqlserver")
+        public io_db(string strConnection, string strDBType = "sqlserver")
         {
 
             m_assembly = Assembly.GetExecutingAssembly();
@@ -33,7 +33,7 @@ namespace IO_DB
                 m_type = m_assembly.GetType("IO_DB.OracleDB");
             }
 
-            Object[] parameters = new Object[] { strConnetion };
+            Object[] parameters = new Object[] { strConnection };
             m_method = m_type.GetMethod("Init");
             m_method.Invoke(m_obj, parameters);
         }

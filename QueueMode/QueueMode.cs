@@ -284,7 +284,7 @@ namespace QueueMode
 
         #region 语言相关函数
 
-        void ShowControlTile( int nIndex=0)
+        void ShowControlTitle( int nIndex=0)
         {
             btReport.Content = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("Report", m_DictionaryLanguage[nIndex]).ToString();
             messagebox.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("messagebox", m_DictionaryLanguage[nIndex]).ToString();
@@ -317,7 +317,7 @@ namespace QueueMode
             {
                 {
                     this.m_nLanguage = nLanguage;
-                    ShowControlTile(nLanguage);
+                    ShowControlTitle(nLanguage);
                     GetParamConfig();
                 }
             }
@@ -468,7 +468,7 @@ namespace QueueMode
 
         }
         //处理C1协议数据
-        private void OnC1ProcotolData(byte[] pData, int nDataLen)
+        private void OnC1ProtocolData(byte[] pData, int nDataLen)
         {
             string strSpeckText = "";
 
@@ -499,10 +499,10 @@ namespace QueueMode
             string sztime;
             string szcAddInfo;
             sztime = string.Format("{0:D4}", uNumber);
-            sztime = DecimalStringToEglish(sztime);
+            sztime = DecimalStringToEnglish(sztime);
 
             szcAddInfo = string.Format("{0}", cAddInfo);
-            szcAddInfo = DecimalStringToEglish(szcAddInfo);
+            szcAddInfo = DecimalStringToEnglish(szcAddInfo);
 
             if (1 == m_nLanguage)
             {
@@ -545,7 +545,7 @@ namespace QueueMode
         }
 
         //处理C1999协议数据
-        private void OnC1999ProcotolData(byte[] pData, int nDataLen)
+        private void OnC1999ProtocolData(byte[] pData, int nDataLen)
         {
             string strSpeckText = "";
 
@@ -576,10 +576,10 @@ namespace QueueMode
             string sztime;
             string szcAddInfo;
             sztime = string.Format("{0:D4}", uNumber);
-            sztime = DecimalStringToEglish(sztime);
+            sztime = DecimalStringToEnglish(sztime);
 
             szcAddInfo = string.Format("{0}", cAddInfo);
-            szcAddInfo = DecimalStringToEglish(szcAddInfo);
+            szcAddInfo = DecimalStringToEnglish(szcAddInfo);
 
             if (1 == m_nLanguage)
             {
@@ -648,11 +648,11 @@ namespace QueueMode
 
                 if (HEAD_DATA_C1 == pData[0])
                 {
-                    OnC1ProcotolData(pData, nDataLen);
+                    OnC1ProtocolData(pData, nDataLen);
                 }
                 else if (HEAD_DATA_C1999 == pData[0])
                 {
-                    OnC1999ProcotolData(pData, nDataLen);
+                    OnC1999ProtocolData(pData, nDataLen);
                 }
  
             }
@@ -667,7 +667,7 @@ namespace QueueMode
         #endregion
     
         #region 语言转换
-        private string DecimalToEglish(string strDecimal)
+        private string DecimalToEnglish(string strDecimal)
         {
             string szText = "";
 
@@ -729,13 +729,13 @@ namespace QueueMode
             return szText;
         }
 
-        private string DecimalStringToEglish(string strDecimal)
+        private string DecimalStringToEnglish(string strDecimal)
         {
             string szText = " ";
 
             for (int i = 0; i < strDecimal.Length; i++)
             {
-                szText += DecimalToEglish(strDecimal.Substring(i, 1));
+                szText += DecimalToEnglish(strDecimal.Substring(i, 1));
             }
 
             szText += " ";

@@ -133,7 +133,7 @@ namespace TableManager
            return m_io_db.ChangeDBParam(m_strConnection);
         }
 
-        private void ShowControlTile(Int32 nLanguage=0)
+        private void ShowControlTitle(Int32 nLanguage=0)
         {
             gbMemberList.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("gbMemberList", m_DictionaryLanguage[nLanguage]).ToString();
             dgMemberList.Columns[0].Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("dgMemberList_id", m_DictionaryLanguage[nLanguage]).ToString();
@@ -166,7 +166,7 @@ namespace TableManager
             btEdit.Content = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btEditTB", m_DictionaryLanguage[nLanguage]).ToString();
 
         }
-        private void ShowControlTile(Dictionary<string, object>  dic)
+        private void ShowControlTitle(Dictionary<string, object>  dic)
         {
             gbMemberList.Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("gbMemberList", dic).ToString();
             dgMemberList.Columns[0].Header = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("dgMemberList_id", dic).ToString();
@@ -219,7 +219,7 @@ namespace TableManager
                     m_dicLanguage = m_DictionaryLanguage[m_nLanguage];
                 }
                 
-                ShowControlTile(m_dicLanguage);
+                ShowControlTitle(m_dicLanguage);
             }
             catch (Exception)
             {
