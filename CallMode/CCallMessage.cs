@@ -2,7 +2,7 @@ namespace CallMode
 {
     public class CCallMessage
     {
-        private string m_strShoundText;
+        private string m_strSoundText;
         public string strmsg;		        // 呼叫内容
         public int ntableno;                // 桌台号
         public int nEvent;			        // 操作原因：0=呼叫，1=是移除，2=不确定的筹码数
@@ -20,7 +20,7 @@ namespace CallMode
         public int memberid;
         public string membername;
         public int oflag;
-        public string strShoundText { get => m_strShoundText; set => m_strShoundText = value; }
+        public string strSoundText { get => m_strSoundText; set => m_strSoundText = value; }
 
         public CCallMessage()
         {

@@ -16,7 +16,7 @@ namespace CallMode
         private string m_strBtRemove;
         private string m_strWaiter;
         private string m_strOflag;
-        private string m_strShoundText;
+        private string m_strSoundText;
         public string strmsg { get => m_strMsg; set => m_strMsg = value; }
         public int ntableno { get => m_nTableNo; set => m_nTableNo = value; }
         public int nEvent { get => m_nEvent; set => m_nEvent = value; }
@@ -31,7 +31,7 @@ namespace CallMode
         public string strbtremove { get => m_strBtRemove; set => m_strBtRemove = value; }
         public string strWaiter { get => m_strWaiter; set => m_strWaiter = value; }
         public string strOflag { get => m_strOflag; set => m_strOflag = value; }
-        public string strShoundText { get => m_strShoundText; set => m_strShoundText = value; }
+        public string strSoundText { get => m_strSoundText; set => m_strSoundText = value; }
 
         public CTreatMSG()
         {

@@ -20,7 +20,7 @@ namespace CallMode
         public string grade { set; get; }               // 评价
         public int memberid { set; get; }               // 人员编号
         public string membername { set; get; }          // 人员姓名
-        public string strShoundText { set; get; }       // 播报的文本
+        public string strSoundText { set; get; }       // 播报的文本
         public int ntableno { set; get; }               // 桌台号
         public int nEvent { set; get; }                 // 事件
         public bool oflag { set; get; }                 // 是否已结束

@@ -641,7 +641,7 @@ namespace CallMode
             item.grade = msg.grade;
             item.tablename = msg.strtablename;
             item.remindertimes = 0;
-            item.strShoundText = msg.strShoundText;
+            item.strSoundText = msg.strSoundText;
             item.ntableno = msg.ntableno;
             item.nEvent = msg.nEvent;
             if (null != tableitem)
@@ -666,7 +666,7 @@ namespace CallMode
             item.lasttime = msg.strcalltime;
             item.lastremindertime = msg.strcalltime;
             item.strtablename = msg.strtablename;
-            item.strShoundText = msg.strShoundText;
+            item.strSoundText = msg.strSoundText;
             item.overtime = "";
 
             item.calltimes = 1;
@@ -678,12 +678,12 @@ namespace CallMode
             if (null != tableitem)
             {
                 m_strSql = string.Format("insert into tb_callmessage([msg] ,[tableno],[demandnow],[calltimes],[begintime],[lasttime] ,[overtime] ,[totaltime] ,[grade],[memberid],[membername] ,[oflag],[tablenumber],[score],[soundtext] )  values('{0}','{1}','{2}',{3},'{4}','{5}',null,null,'{6}',{7},'{8}',{9},{10},0,'{11}')",
-               "", SqlText(item.strtableno), SqlText(item.demandnow), item.calltimes, SqlText(item.begintime), SqlText(item.lasttime), SqlText(item.grade), tableitem.memberid, SqlText(tableitem.membername), 0, tableitem.tableno, SqlText(item.strShoundText));
+               "", SqlText(item.strtableno), SqlText(item.demandnow), item.calltimes, SqlText(item.begintime), SqlText(item.lasttime), SqlText(item.grade), tableitem.memberid, SqlText(tableitem.membername), 0, tableitem.tableno, SqlText(item.strSoundText));
             }
             else
             {
                 m_strSql = string.Format("insert into tb_callmessage([msg] ,[tableno],[demandnow],[calltimes],[begintime],[lasttime] ,[overtime] ,[totaltime] ,[grade],[memberid],[membername] ,[oflag],[score],[soundtext] )  values('{0}','{1}','{2}',{3},'{4}','{5}',null,null,'{6}',{7},'{8}',{9},0,'{10}')",
-                "", SqlText(item.strtableno), SqlText(item.demandnow), item.calltimes, SqlText(item.begintime), SqlText(item.lasttime), SqlText(item.grade), 0, 0, 0, SqlText(item.strShoundText));
+                "", SqlText(item.strtableno), SqlText(item.demandnow), item.calltimes, SqlText(item.begintime), SqlText(item.lasttime), SqlText(item.grade), 0, 0, 0, SqlText(item.strSoundText));
             }
             m_io_db.exec_command(m_strSql);
 
@@ -774,12 +774,12 @@ namespace CallMode
             if (1 == callmsg.oflag)
             {
                 m_strSql = string.Format("update tb_callmessage set [demandnow]='{0}',[calltimes]={1},[begintime]='{2}',[lasttime]='{3}',[overtime]='{4}',[totaltime]='{5}',[grade]='{6}',[oflag]={7},[score]={8},[soundtext]='{9}' where tableno = '{10}' and begintime=#{11}# and oflag = 0 ",
-                        SqlText(callmsg.demandnow), callmsg.calltimes, SqlText(callmsg.begintime), SqlText(callmsg.lasttime), SqlText(callmsg.overtime), SqlText(callmsg.totaltime), SqlText(callmsg.grade), callmsg.oflag, callmsg.score, SqlText(callmsg.strShoundText), SqlText(callmsg.strtableno), callmsg.begintime);
+                        SqlText(callmsg.demandnow), callmsg.calltimes, SqlText(callmsg.begintime), SqlText(callmsg.lasttime), SqlText(callmsg.overtime), SqlText(callmsg.totaltime), SqlText(callmsg.grade), callmsg.oflag, callmsg.score, SqlText(callmsg.strSoundText), SqlText(callmsg.strtableno), callmsg.begintime);
             }
             else
             {
                 m_strSql = string.Format("update tb_callmessage set [demandnow]='{0}',[calltimes]={1},[begintime]='{2}',[lasttime]='{3}',[oflag]={4},[soundtext]='{5}' where tableno = '{6}' and begintime=#{7}# and oflag = 0 ",
-                        SqlText(callmsg.demandnow), callmsg.calltimes, SqlText(callmsg.begintime), SqlText(callmsg.lasttime), callmsg.oflag, SqlText(callmsg.strShoundText), SqlText(callmsg.strtableno), callmsg.begintime);
+                        SqlText(callmsg.demandnow), callmsg.calltimes, SqlText(callmsg.begintime), SqlText(callmsg.lasttime), callmsg.oflag, SqlText(callmsg.strSoundText), SqlText(callmsg.strtableno), callmsg.begintime);
             }
             m_io_db.exec_command(m_strSql);
         }
@@ -809,7 +809,7 @@ namespace CallMode
                     item.lasttime = msg.strcalltime;
                     item.strtableno = callitem.tableno;
                     item.strtablename = msg.strtablename;
-                    item.strShoundText = msg.strShoundText;
+                    item.strSoundText = msg.strSoundText;
 
                     if (8 != msg.cEvent)
                     {
@@ -848,7 +848,7 @@ namespace CallMode
                     callitem.grade = item.grade;
                     callitem.score = item.score;
                     callitem.tablename = item.strtablename;
-                    callitem.strShoundText = item.strShoundText;
+                    callitem.strSoundText = item.strSoundText;
                     callitem.nEvent = item.nEvent;
                     UpdateCallMessageData(item);
 
@@ -865,7 +865,7 @@ namespace CallMode
             item.demandnow = msg.strcalldemand;
             item.begintime = msg.strcalltime;
             item.lasttime = msg.strcalltime;
-            item.strShoundText = msg.strShoundText;
+            item.strSoundText = msg.strSoundText;
 
             item.overtime = "";
             item.calltimes = 1;
@@ -1080,7 +1080,7 @@ namespace CallMode
                 m_uReminderTime = 0;
             }
 
-            m_bCKFloating = m_FloatShowMSG.m_bVisiable;
+            m_bCKFloating = m_FloatShowMSG.m_bVisible;
             checkFloat.IsChecked = m_bCKFloating;
 
             if( m_nDeleteDatagrid > 10 )
@@ -1124,13 +1124,13 @@ namespace CallMode
 
                     if (0 == m_nSpeechType)
                     {
-                        SYS_Library.CSoundTTS.SpeckTextSound(item.strShoundText, m_nVolume, m_szSpeed[m_nSpeed]);
+                        SYS_Library.CSoundTTS.SpeakTextSound(item.strSoundText, m_nVolume, m_szSpeed[m_nSpeed]);
                     }
                     else if (1 == m_nSpeechType)
                     {
                         if ("" != m_strSoundFile)
                         {
-                            SYS_Library.CSoundTTS.SpeckSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
+                            SYS_Library.CSoundTTS.SpeakSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
                         } 
                     }
 
@@ -1169,7 +1169,7 @@ namespace CallMode
                 m_FloatShowMSG.Visibility = System.Windows.Visibility.Hidden;
             }
 
-            m_FloatShowMSG.m_bVisiable = m_bCKFloating;
+            m_FloatShowMSG.m_bVisible = m_bCKFloating;
         }
         void Init()
         {
@@ -1296,7 +1296,7 @@ namespace CallMode
                     item.strbegintime = datatbTable.Rows[j][6].ToString();
                     item.strcalltime = datatbTable.Rows[j][7].ToString();
                     item.strWaiter = datatbTable.Rows[j][9].ToString();
-                    item.strShoundText =datatbTable.Rows[j][11].ToString(); 
+                    item.strSoundText =datatbTable.Rows[j][11].ToString(); 
 
                     m_listTreatDataGrid.Add(item);
 
@@ -1310,7 +1310,7 @@ namespace CallMode
                     calltemp.membername = item.strWaiter;
                     calltemp.tableno = item.strtableno;
                     calltemp.tablename = item.strtablename;
-                    calltemp.strShoundText = item.strShoundText;
+                    calltemp.strSoundText = item.strSoundText;
                     calltemp.ntableno = item.ntableno;
 
                     m_listCallMessageItem.Add(calltemp);
@@ -1403,7 +1403,7 @@ namespace CallMode
             m_szTextSound[m_keycfg.m_szOrder[1]] = show;
             m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             string strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
-            item.strShoundText = strspText;
+            item.strSoundText = strspText;
             item.nEvent = bCommand;
             item.ntableno = cID;
 
@@ -1429,13 +1429,13 @@ namespace CallMode
             {
                 if (0 == m_nSpeechType)
                 {
-                    SYS_Library.CSoundTTS.SpeckTextSound(strspText, m_nVolume, m_szSpeed[m_nSpeed]);
+                    SYS_Library.CSoundTTS.SpeakTextSound(strspText, m_nVolume, m_szSpeed[m_nSpeed]);
                 }
                 else if (1 == m_nSpeechType)
                 {
                     if ("" != m_strSoundFile)
                     {
-                        SYS_Library.CSoundTTS.SpeckSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
+                        SYS_Library.CSoundTTS.SpeakSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
                     }
                 }  
             }
@@ -1496,7 +1496,7 @@ namespace CallMode
             m_szTextSound[m_keycfg.m_szOrder[1]] = show;
             m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
-            item.strShoundText = strspText;
+            item.strSoundText = strspText;
             item.nEvent = bCommand;
             item.ntableno = cID;
 
@@ -1522,13 +1522,13 @@ namespace CallMode
             {
                 if (0 == m_nSpeechType)
                 {
-                    SYS_Library.CSoundTTS.SpeckTextSound(strspText, m_nVolume, m_szSpeed[m_nSpeed]);
+                    SYS_Library.CSoundTTS.SpeakTextSound(strspText, m_nVolume, m_szSpeed[m_nSpeed]);
                 }
                 else if (1 == m_nSpeechType)
                 {
                     if ("" != m_strSoundFile)
                     {
-                        SYS_Library.CSoundTTS.SpeckSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
+                        SYS_Library.CSoundTTS.SpeakSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
                     }
                 }
             }
@@ -1597,7 +1597,7 @@ namespace CallMode
             m_szTextSound[m_keycfg.m_szOrder[1]] = strtemp;
             m_szTextSound[m_keycfg.m_szOrder[2]] = item.strcalldemand;
             strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
-            item.strShoundText = strspText;
+            item.strSoundText = strspText;
 
             item.nEvent = bCommand;
             item.ntableno = ntableno;
@@ -1624,13 +1624,13 @@ namespace CallMode
             {
                 if (0 == m_nSpeechType)
                 {
-                    SYS_Library.CSoundTTS.SpeckTextSound(strspText, m_nVolume, m_szSpeed[m_nSpeed]);
+                    SYS_Library.CSoundTTS.SpeakTextSound(strspText, m_nVolume, m_szSpeed[m_nSpeed]);
                 }
                 else if (1 == m_nSpeechType)
                 {
                     if ("" != m_strSoundFile)
                     {
-                        SYS_Library.CSoundTTS.SpeckSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
+                        SYS_Library.CSoundTTS.SpeakSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
                     }
                 }
             }
@@ -1684,7 +1684,7 @@ namespace CallMode
                 SYS_Library.LogClass.G_WriteLogFile(strError);
             }
         }
-        void SpeckTextSound(string strText)
+        void SpeakTextSound(string strText)
         {
             try
             {
@@ -1695,11 +1695,11 @@ namespace CallMode
             }
             catch (Exception ex)
             {
-                string error = "SpeckTextSound error:" + ex.Message.ToString();
+                string error = "SpeakTextSound error:" + ex.Message.ToString();
                 SYS_Library.LogClass.G_WriteLogFile(error);
             }
         }
-        void SpeckSoundfile(string strFile)
+        void SpeakSoundfile(string strFile)
         {
             try
             {
@@ -1710,7 +1710,7 @@ namespace CallMode
             }
             catch (Exception ex)
             {
-                string error = "SpeckTextSound error:" + ex.Message.ToString();
+                string error = "SpeakTextSound error:" + ex.Message.ToString();
                 SYS_Library.LogClass.G_WriteLogFile(error);
             }
         }

@@ -22,7 +22,7 @@ namespace CallMode
         private List<CFloatingMSG> m_listMSG;
         private DispatcherTimer m_dtGetDataTimer = null;
 
-        public bool m_bVisiable = false;
+        public bool m_bVisible = false;
 
         private DateTime m_timeMouseDown;
 
@@ -246,7 +246,7 @@ namespace CallMode
             m_timeMouseDown = new DateTime();
             m_timeMouseDown = DateTime.Now;
 
-            m_bVisiable = false;
+            m_bVisible = false;
             m_listMSG = new List<CFloatingMSG>();
             SetWindowSize();
             m_szStrMSG = new string[4];
@@ -271,7 +271,7 @@ namespace CallMode
         {
             if (2 == e.ClickCount)
             {
-                m_bVisiable = false;
+                m_bVisible = false;
                 this.Visibility = System.Windows.Visibility.Hidden;
             }
         }
@@ -280,7 +280,7 @@ namespace CallMode
         {
             if (keyEventArgs.Key == Key.Escape)
             {
-                m_bVisiable = false;
+                m_bVisible = false;
                 this.Visibility = System.Windows.Visibility.Hidden;
             }
         }
@@ -294,7 +294,7 @@ namespace CallMode
         {
             if (e.Key == Key.Escape)
             {
-                m_bVisiable = false;
+                m_bVisible = false;
                 this.Visibility = System.Windows.Visibility.Hidden;
 
             }

@@ -28,9 +28,9 @@ namespace IO_DB
                 m_con.Open();
                 m_cmd.Connection = m_con;
             }
-            catch(Exception myex)
+            catch(Exception ex)
             {
-                string strErr = string.Format("error:{0}", myex.Message);
+                string strErr = string.Format("error:{0}", ex.Message);
                 LogClass.G_WriteLogFile(strErr);
             }
         }
@@ -65,9 +65,9 @@ namespace IO_DB
                 retvalue = datatable.Rows.Count;
 
             }
-            catch (Exception mysql)
+            catch (Exception ex)
             {
-                string strErr = string.Format("error:{0} {1}", mysql.Message, strSql);
+                string strErr = string.Format("error:{0} {1}", ex.Message, strSql);
                 LogClass.G_WriteLogFile(strErr);
                 retvalue = 0;
             }
@@ -81,9 +81,9 @@ namespace IO_DB
                 m_cmd.CommandText = strSql;
                 m_cmd.ExecuteNonQuery();
             }
-            catch (Exception mysql)
+            catch (Exception ex)
             {
-                string strErr = string.Format("error:{0} {1}", mysql.Message, strSql);
+                string strErr = string.Format("error:{0} {1}", ex.Message, strSql);
                 LogClass.G_WriteLogFile(strErr);
                 return false;
             }

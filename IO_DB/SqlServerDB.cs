@@ -33,9 +33,9 @@ namespace IO_DB
 			    m_con.Open();
 			    m_cmd.Connection = m_con;
 			}
-			catch (Exception mye)
+			catch (Exception ex)
 			{
-				string strErr = string.Format("error:{0}", mye.Message);
+				string strErr = string.Format("error:{0}", ex.Message);
 				LogClass.G_WriteLogFile(strErr);
 			}
 		}
@@ -52,9 +52,9 @@ namespace IO_DB
 			   retvalue = datatable.Rows.Count;
 			   
 			}
-			catch(Exception mysql)
+			catch(Exception ex)
 			{
-				string strErr = string.Format("error:{0} {1}", mysql.Message, strSql);
+				string strErr = string.Format("error:{0} {1}", ex.Message, strSql);
 				LogClass.G_WriteLogFile(strErr);
 				retvalue = 0;
 			}
@@ -68,9 +68,9 @@ namespace IO_DB
                m_cmd.CommandText=strSql;
 			   m_cmd.ExecuteNonQuery();  
 			}
-            catch(Exception mysql)
+            catch(Exception ex)
 			{
-                string strErr = string.Format("error:{0} {1}", mysql.Message, strSql);
+                string strErr = string.Format("error:{0} {1}", ex.Message, strSql);
                 LogClass.G_WriteLogFile(strErr);
                 return false;
             }

@@ -133,7 +133,7 @@ namespace QueueMode
             {
                 m_FloatShowMSG.Visibility = Visibility.Hidden;
             }
-            m_FloatShowMSG.m_bVisiable = m_bCKFloating;
+            m_FloatShowMSG.m_bVisible = m_bCKFloating;
         }
 
          //统计报表 
@@ -265,7 +265,7 @@ namespace QueueMode
                 gridMessage.ItemsSource = m_datatbGrid.DefaultView;
             }
             m_uTimes++;
-            m_bCKFloating = m_FloatShowMSG.m_bVisiable;
+            m_bCKFloating = m_FloatShowMSG.m_bVisible;
             SetVisibleFloating();
             checkFloat.IsChecked = m_bCKFloating;
 
@@ -431,7 +431,7 @@ namespace QueueMode
         ///首先获得语音文本朗读
         ///</summary>
         ///<param name="strText">要朗读的文本</param>
-        private void SpeckTextSound(string strText)
+        private void SpeakTextSound(string strText)
         {
             try
             {
@@ -440,9 +440,9 @@ namespace QueueMode
                 m_SpVoice.Rate = m_szSpeed[m_nSpeed];
                 m_SpVoice.Speak(strText, m_svsf);
             }
-            catch (Exception ee)
+            catch (Exception ex)
             {
-                string strLogShow=string.Format("SpeckTextSound error:{0}",ee.Message.ToString());
+                string strLogShow=string.Format("SpeakTextSound error:{0}",ex.Message.ToString());
                 SYS_Library.LogClass.G_WriteLogFile(strLogShow);
             }
         }
@@ -451,7 +451,7 @@ namespace QueueMode
         ///首先获得语音文件朗读
         ///</summary>
         ///<param name="strFile">要朗读的语音文件名</param>
-        private void SpeckSoundfile(string strFile)
+        private void SpeakSoundfile(string strFile)
         {
             try
             {
@@ -460,9 +460,9 @@ namespace QueueMode
                 m_SpVoice.Rate = m_szSpeed[m_nSpeed];
                 m_SpVoice.Speak(strFile, m_svsf);
             }
-            catch (Exception ee)
+            catch (Exception ex)
             {
-                string strLogShow = string.Format("SpeckTextSound error:{0}", ee.Message.ToString());
+                string strLogShow = string.Format("SpeakTextSound error:{0}", ex.Message.ToString());
                 SYS_Library.LogClass.G_WriteLogFile(strLogShow);
             }
 
@@ -470,7 +470,7 @@ namespace QueueMode
         //处理C1协议数据
         private void OnC1ProtocolData(byte[] pData, int nDataLen)
         {
-            string strSpeckText = "";
+            string strSpeakText = "";
 
             UInt16 uHeadData;
             UInt16 uTailData;
@@ -496,22 +496,22 @@ namespace QueueMode
                                                              cAddInfo, m_szShowText[2].ToString());
 
 
-            string sztime;
+            string szNumber;
             string szcAddInfo;
-            sztime = string.Format("{0:D4}", uNumber);
-            sztime = DecimalStringToEnglish(sztime);
+            szNumber = string.Format("{0:D4}", uNumber);
+            szNumber = DecimalStringToEnglish(szNumber);
 
             szcAddInfo = string.Format("{0}", cAddInfo);
             szcAddInfo = DecimalStringToEnglish(szcAddInfo);
 
             if (1 == m_nLanguage)
             {
-                strSpeckText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0].ToString(), sztime, m_szShowText[1].ToString(),
+                strSpeakText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0].ToString(), szNumber, m_szShowText[1].ToString(),
                               szcAddInfo, m_szShowText[2].ToString());
             }
             else
             {
-                strSpeckText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0].ToString(), uNumber, m_szShowText[1].ToString(),
+                strSpeakText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0].ToString(), uNumber, m_szShowText[1].ToString(),
                               cAddInfo, m_szShowText[2].ToString());
             }
             m_uTimes = 1;
@@ -533,13 +533,13 @@ namespace QueueMode
             //进行说话
             if (0 == m_nSpeechType)
             {
-                SYS_Library.CSoundTTS.SpeckTextSound(strSpeckText, m_nVolume, m_szSpeed[m_nSpeed]);
+                SYS_Library.CSoundTTS.SpeakTextSound(strSpeakText, m_nVolume, m_szSpeed[m_nSpeed]);
             }
             else if (1 == m_nSpeechType)
             {
                 if ("" != m_strSoundFile)
                 {
-                    SYS_Library.CSoundTTS.SpeckSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
+                    SYS_Library.CSoundTTS.SpeakSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
                 }
             }
         }
@@ -547,7 +547,7 @@ namespace QueueMode
         //处理C1999协议数据
         private void OnC1999ProtocolData(byte[] pData, int nDataLen)
         {
-            string strSpeckText = "";
+            string strSpeakText = "";
 
             UInt16 uHeadData;
             UInt16 uTailData;
@@ -573,22 +573,22 @@ namespace QueueMode
                                                              cAddInfo, m_szShowText[2].ToString());
 
 
-            string sztime;
+            string szNumber;
             string szcAddInfo;
-            sztime = string.Format("{0:D4}", uNumber);
-            sztime = DecimalStringToEnglish(sztime);
+            szNumber = string.Format("{0:D4}", uNumber);
+            szNumber = DecimalStringToEnglish(szNumber);
 
             szcAddInfo = string.Format("{0}", cAddInfo);
             szcAddInfo = DecimalStringToEnglish(szcAddInfo);
 
             if (1 == m_nLanguage)
             {
-                strSpeckText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0].ToString(), sztime, m_szShowText[1].ToString(),
+                strSpeakText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0].ToString(), szNumber, m_szShowText[1].ToString(),
                               szcAddInfo, m_szShowText[2].ToString());
             }
             else
             {
-                strSpeckText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0].ToString(), uNumber, m_szShowText[1].ToString(),
+                strSpeakText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0].ToString(), uNumber, m_szShowText[1].ToString(),
                               cAddInfo, m_szShowText[2].ToString());
             }
             m_uTimes = 1;
@@ -610,20 +610,20 @@ namespace QueueMode
             //进行说话
             if (0 == m_nSpeechType)
             {
-                SYS_Library.CSoundTTS.SpeckTextSound(strSpeckText, m_nVolume, m_szSpeed[m_nSpeed]);
+                SYS_Library.CSoundTTS.SpeakTextSound(strSpeakText, m_nVolume, m_szSpeed[m_nSpeed]);
             }
             else if (1 == m_nSpeechType)
             {
                 if ("" != m_strSoundFile)
                 {
-                    SYS_Library.CSoundTTS.SpeckSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
+                    SYS_Library.CSoundTTS.SpeakSoundfile(m_strSoundFile, m_nVolume, m_szSpeed[m_nSpeed]);
                 }
             }
         }
 
         public void OnHandleMsg(byte []pData,int nDataLen)
         {
-            string strSpeckText = "";
+            string strSpeakText = "";
             if (nDataLen < 7)
             {
                 return;

@@ -18,7 +18,7 @@ namespace SYS_Library
         /// <summary>
         /// 朗读文本
         /// </summary>
-        public static void SpeckTextSound(string strText, int nVolume, int nRate)
+        public static void SpeakTextSound(string strText, int nVolume, int nRate)
         {
             Speak(strText, DotNetSpeech.SpeechVoiceSpeakFlags.SVSFlagsAsync, nVolume, nRate);
         }
@@ -26,7 +26,7 @@ namespace SYS_Library
         /// <summary>
         /// 播放声音文件
         /// </summary>
-        public static void SpeckSoundfile(string strFile, int nVolume, int nRate)
+        public static void SpeakSoundfile(string strFile, int nVolume, int nRate)
         {
             Speak(strFile, DotNetSpeech.SpeechVoiceSpeakFlags.SVSFIsFilename, nVolume, nRate);
         }
@@ -41,7 +41,7 @@ namespace SYS_Library
             }
             catch (Exception ex)
             {
-                string error = "SpeckTextSound error:" + ex.Message.ToString();
+                string error = "SpeakTextSound error:" + ex.Message.ToString();
                 LogClass.G_WriteLogFile(error);
             }
         }
