@@ -1547,8 +1547,8 @@ namespace CallMode
         void OnC1999CharProtocolData(byte[] pData, int nDataLen)
         {
             ushort head, tail;
-            byte[] rg1 = new byte[4];
-            int nTableNO = 0;
+            byte[] szTableNO = new byte[4];
+            int nKey = 0;
             byte bCommand;
 			string strspText;
 
@@ -1560,25 +1560,25 @@ namespace CallMode
             tail <<= 8;
             tail |= pData[nDataLen - 1];
 
-            rg1[0] = pData[2];
-            rg1[1] = pData[3];
-            rg1[2] = pData[4];
-            rg1[3] = pData[5];
+            szTableNO[0] = pData[2];
+            szTableNO[1] = pData[3];
+            szTableNO[2] = pData[4];
+            szTableNO[3] = pData[5];
 
             bCommand = pData[6];
-            nTableNO = Convert.ToInt32(bCommand-48);
+            nKey = Convert.ToInt32(bCommand-48);
 
             CTreatMSG item = new CTreatMSG();
             item.strbtname = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DG_Treat_btDetailed", m_dicLanguage).ToString();
             item.strbtremove = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("btRemove", m_dicLanguage).ToString();
 
-            if (nTableNO > 0 && nTableNO < 7)
+            if (nKey > 0 && nKey < 7)
             {
-                item.strcalldemand = m_keycfg.m_strKeyWord[nTableNO - 1];
+                item.strcalldemand = m_keycfg.m_strKeyWord[nKey - 1];
             }
 
-            item.cEvent = (byte)nTableNO;
-            string strtemp = System.Text.Encoding.Default.GetString(rg1);
+            item.cEvent = (byte)nKey;
+            string strtemp = System.Text.Encoding.Default.GetString(szTableNO);
             string strtableno = strtemp.Replace('-','0');
             int ntableno = Convert.ToInt32(strtableno, 16);
 
@@ -1614,7 +1614,7 @@ namespace CallMode
                 SYS_Library.CFloatingMSG floatshow = new SYS_Library.CFloatingMSG();
                 floatshow.tableno = ntableno;
                 floatshow.message = m_lbText;
-                floatshow.cEvent = (byte)nTableNO;
+                floatshow.cEvent = (byte)nKey;
                 m_FloatShowMSG.AddMSG(floatshow);
                 m_FloatShowMSG.ShowMSG();
             }
