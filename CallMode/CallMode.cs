@@ -811,7 +811,7 @@ namespace CallMode
                     item.strtablename = msg.strtablename;
                     item.strSoundText = msg.strSoundText;
 
-                    if (8 != msg.cEvent)
+                    if (KEY5_COMMAND != msg.cEvent)
                     {
                         item.calltimes++;
                     }
@@ -856,7 +856,7 @@ namespace CallMode
                 }
             }
 
-            if (8 == msg.cEvent)
+            if (KEY5_COMMAND == msg.cEvent)
             {//  第一次的结束呼叫不处理
                 return;
             }
@@ -879,7 +879,7 @@ namespace CallMode
             //  当前为空时直接添加
             if (m_listCallMessageItem.Count <= 0)
             {
-                if (8 != msg.cEvent)
+                if (KEY5_COMMAND != msg.cEvent)
                 {
                     AddCallMessage(msg, tableitem);
                 }
@@ -907,7 +907,7 @@ namespace CallMode
             item.strtableno = msg.strtableno;
             item.strbtname = msg.strbtname;
 
-            if (8 != msg.cEvent)
+            if (KEY5_COMMAND != msg.cEvent)
             {
                 foreach (CTreatMSG temp in m_listTreatDataGrid)
                 {
@@ -1408,7 +1408,7 @@ namespace CallMode
             item.ntableno = cID;
 
             //  重复呼叫不处理
-            if (8 != bCommand && true == CheckMSG_ISINLIST(item))
+            if (KEY5_COMMAND != bCommand && true == CheckMSG_ISINLIST(item))
             {
                 return;
             }
@@ -1425,7 +1425,7 @@ namespace CallMode
                 m_FloatShowMSG.ShowMSG();
             }
             //  结束呼叫
-            if( 8 != item.cEvent )
+            if( KEY5_COMMAND != item.cEvent )
             {
                 if (0 == m_nSpeechType)
                 {
@@ -1501,7 +1501,7 @@ namespace CallMode
             item.ntableno = cID;
 
             //  重复呼叫不处理
-            if (8 != bCommand && true == CheckMSG_ISINLIST(item))
+            if (KEY5_COMMAND != bCommand && true == CheckMSG_ISINLIST(item))
             {
                 return;
             }
@@ -1518,7 +1518,7 @@ namespace CallMode
             }
 
             //  结束呼叫
-            if( 8 != item.cEvent )
+            if( KEY5_COMMAND != item.cEvent )
             {
                 if (0 == m_nSpeechType)
                 {
@@ -1603,7 +1603,7 @@ namespace CallMode
             item.ntableno = ntableno;
 
             //  重复呼叫不处理
-            if (8 != bCommand && true == CheckMSG_ISINLIST(item))
+            if (KEY5_COMMAND != bCommand && true == CheckMSG_ISINLIST(item))
             {
                 return;
             }
@@ -1620,7 +1620,7 @@ namespace CallMode
             }
 
             //  结束呼叫
-            if( 8 != item.cEvent )
+            if( KEY5_COMMAND != item.cEvent )
             {
                 if (0 == m_nSpeechType)
                 {
@@ -1995,7 +1995,7 @@ namespace CallMode
 
             item.strcalltime = string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
             tableitem.tableno = nTableNO;
-            item.cEvent = 8;
+            item.cEvent = KEY5_COMMAND;
             item.strtablename = tableitem.tablename;
 
             m_lbText = "";
@@ -2011,7 +2011,7 @@ namespace CallMode
                 SYS_Library.CFloatingMSG floatshow = new SYS_Library.CFloatingMSG();
                 floatshow.tableno = nTableNO;
                 floatshow.message = m_lbText;
-                floatshow.cEvent = 8;
+                floatshow.cEvent = KEY5_COMMAND;
                 m_FloatShowMSG.AddMSG(floatshow);
             }
 

@@ -70,7 +70,7 @@ namespace CallMode
                     }
                 }
 
-                if (8 != MSG.cEvent) // 如果是忙碌，则可不必要显示
+                if (CallMode.KEY5_COMMAND != MSG.cEvent) // 如果是忙碌，则可不必要显示
                 {
                     m_listMSG.Add(newMSG);
                 }
@@ -249,8 +249,8 @@ namespace CallMode
             m_bVisible = false;
             m_listMSG = new List<CFloatingMSG>();
             SetWindowSize();
-            m_szStrMSG = new string[4];
-            m_nMSG = new int[4];
+            m_szStrMSG = new string[MAXSIZE];
+            m_nMSG = new int[MAXSIZE];
             // 事件初始化
             gridWinMain.PreviewKeyDown += new KeyEventHandler(Grid_PreviewKeyDown);
 
@@ -357,14 +357,14 @@ namespace CallMode
             lock (m_objLock)
             {
                 nSize = m_listMSG.Count;
-                if (nSize <= 4)
+                if (nSize <= MAXSIZE)
                 {
                     return;
                 }
 
                 msg.CopyObject(m_listMSG[0]);
                 m_listMSG.RemoveAt(0); // 删除第一条信息
-                if (8 != msg.cEvent) // 如果是忙碌状态，不必要加在最后
+                if (CallMode.KEY5_COMMAND != msg.cEvent) // 如果是忙碌状态，不必要加在最后
                 {
                     m_listMSG.Add(msg);
                 }
