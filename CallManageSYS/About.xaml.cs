@@ -83,7 +83,7 @@ namespace CallManageSYS
 		//进入网站
 		private void OnMouseEnter( object sender, MouseEventArgs e )
 		{
-			lbUrlInfo.Foreground = new SolidColorBrush( Colors.Blue ); ;
+			lbUrlInfo.Foreground = new SolidColorBrush( Colors.Blue );
 		}
 
 		//加载初始化
@@ -92,7 +92,6 @@ namespace CallManageSYS
 			InitializeComponent();
 
 			//获得自身构建日期
-			m_datetime = new DateTime();
 			m_datetime = System.IO.File.GetLastWriteTime( this.GetType().Assembly.Location );
 
 			m_strUrl = "http://www.vendor-site.example/";

@@ -43,10 +43,10 @@ namespace CallManageSYS
 		{
 			// 打开文件浏览对话框
 			Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
-			dlg.InitialDirectory = CSysCfg.GetModePath().ToString();
+			dlg.InitialDirectory = CSysCfg.GetModePath();
 			Nullable<bool> result = dlg.ShowDialog();
 
-			if ( result == true && result != null )
+			if ( result == true )
 			{
 				textBoxfilename.Text = dlg.FileName;
 			}

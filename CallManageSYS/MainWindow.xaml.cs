@@ -594,7 +594,7 @@ namespace CallManageSYS
             }
             catch (Exception ex)
             {
-                string strLog = string.Format("{0}", ex.Message.ToString());
+                string strLog = string.Format("{0}", ex.Message);
                 LogClass.G_WriteLogFile(strLog);
             }
             if (!bYesOrNo)
@@ -637,8 +637,7 @@ namespace CallManageSYS
                     else
                     {
                         //文件夹
-                        string strRelativePath = "";
-                        strRelativePath = strDirChild + dirorfile.Substring(dirorfile.LastIndexOf('\\') + 1) + "\\";
+                        string strRelativePath = strDirChild + dirorfile.Substring(dirorfile.LastIndexOf('\\') + 1) + "\\";
                         InitBackUpDic(dirorfile, strRelativePath);
                     }
                 }
@@ -694,7 +693,7 @@ namespace CallManageSYS
             string strPackFile = "";
             var openFileDialog = new Microsoft.Win32.OpenFileDialog();
             openFileDialog.Filter = "bpck|*.bpck";
-            openFileDialog.InitialDirectory = CSysCfg.GetModePath().ToString();
+            openFileDialog.InitialDirectory = CSysCfg.GetModePath();
             if (openFileDialog.ShowDialog() == true)
             {
                 strPackFile = openFileDialog.FileName;
@@ -967,7 +966,6 @@ namespace CallManageSYS
         /// <param name="e"></param>
         private void dockManager_DocumentClosing(object sender, DocumentClosingEventArgs e)
         {
-            DockingManager manager = (DockingManager)sender;
             if (e.Document.Content.GetType() == typeof(QueueMode.QueueMode))
             {
                 this.m_windowQueueMode = null;

@@ -170,7 +170,7 @@ namespace CallManageSYS
         {
             OpenFileDialog openFileDlg = new OpenFileDialog();
             openFileDlg.Filter = "wav|*.wav";
-            openFileDlg.InitialDirectory = CSysCfg.GetModePath().ToString();
+            openFileDlg.InitialDirectory = CSysCfg.GetModePath();
             if (openFileDlg.ShowDialog() == true)
             {
                 lbSoundFile.Text = openFileDlg.FileName;

@@ -291,7 +291,7 @@ namespace CallMode
                 m_keycfg.m_szOrder[1] = OrderTWO(m_keycfg.m_nAttentionOrder, m_keycfg.m_nTableNameOrder, m_keycfg.m_nDemandOrder);
                 m_keycfg.m_szOrder[2] = OrderTHREE(m_keycfg.m_nAttentionOrder, m_keycfg.m_nTableNameOrder, m_keycfg.m_nDemandOrder);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -483,7 +483,7 @@ namespace CallMode
 
                 GetKeyShowTextParam();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -970,7 +970,7 @@ namespace CallMode
             {
                 UpdateMessageFontColor();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -979,7 +979,6 @@ namespace CallMode
         {
             DateTime datetimeNow = DateTime.Now;
             int nSeconds = 0;
-            int nTemp = 0;
             bool bRed = false;
 
             foreach (CTreatMSG item in m_listTreatDataGrid)
@@ -1001,7 +1000,6 @@ namespace CallMode
                 {
                     item.strOflag = "N";
                 }
-                nTemp++;
             }
             if (bRed)
             {
@@ -1016,7 +1014,7 @@ namespace CallMode
             {
                 UpdateTreatFontColor();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -1030,7 +1028,7 @@ namespace CallMode
                 {
                     if (m_bShow)
                     {
-                        lbMessage.Content = (string)m_lbText;
+                        lbMessage.Content = m_lbText;
                     }
                     else
                     {
@@ -1040,7 +1038,7 @@ namespace CallMode
                 }
                 else
                 {
-                    lbMessage.Content = (string)m_lbText;
+                    lbMessage.Content = m_lbText;
                     m_bHaveEv = false;
                 }
 
@@ -1387,8 +1385,7 @@ namespace CallMode
             item.cEvent = bCommand;
 
             show = string.Format("{0:D3}", cID);
-            TableItem tableitem = new TableItem();
-            tableitem = GetTableItemFromList(cID);
+            TableItem tableitem = GetTableItemFromList(cID);
 
             item.strcalltime = string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
             item.strtableno = string.Format("{0:D3}", cID);
@@ -1445,7 +1442,7 @@ namespace CallMode
                 lbMessage.Content = "";
             }
             m_bHaveEv = true;
-            m_uTimes = (ushort)(10 - 1);
+            m_uTimes = 10 - 1;
         }
         #endregion
 
@@ -1480,8 +1477,7 @@ namespace CallMode
             item.cEvent = bCommand;
 
             show = string.Format("{0:X4}", cID);
-            TableItem tableitem = new TableItem();
-            tableitem = GetTableItemFromList(cID);
+            TableItem tableitem = GetTableItemFromList(cID);
 
             item.strcalltime = string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
             item.strtableno = string.Format("{0:X4}", cID);
@@ -1539,7 +1535,7 @@ namespace CallMode
             }
 
             m_bHaveEv = true;
-            m_uTimes = (ushort)(10 - 1);
+            m_uTimes = 10 - 1;
         }
         #endregion
 
@@ -1566,7 +1562,7 @@ namespace CallMode
             szTableNO[3] = pData[5];
 
             bCommand = pData[6];
-            nKey = Convert.ToInt32(bCommand-48);
+            nKey = bCommand - 48;
 
             CTreatMSG item = new CTreatMSG();
             item.strbtname = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DG_Treat_btDetailed", m_dicLanguage).ToString();
@@ -1582,8 +1578,7 @@ namespace CallMode
             string strtableno = strtemp.Replace('-','0');
             int ntableno = Convert.ToInt32(strtableno, 16);
 
-            TableItem tableitem = new TableItem();
-            tableitem = GetTableItemFromList(ntableno);
+            TableItem tableitem = GetTableItemFromList(ntableno);
 
             item.strcalltime = string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
             item.strtableno = strtemp;
@@ -1641,7 +1636,7 @@ namespace CallMode
             }
 
             m_bHaveEv = true;
-            m_uTimes = (ushort)(10 - 1);
+            m_uTimes = 10 - 1;
         }
         #endregion
         public void OnHandleMsg(byte[] pData, int nDataLen)
@@ -1695,7 +1690,7 @@ namespace CallMode
             }
             catch (Exception ex)
             {
-                string error = "SpeakTextSound error:" + ex.Message.ToString();
+                string error = "SpeakTextSound error:" + ex.Message;
                 SYS_Library.LogClass.G_WriteLogFile(error);
             }
         }
@@ -1710,7 +1705,7 @@ namespace CallMode
             }
             catch (Exception ex)
             {
-                string error = "SpeakTextSound error:" + ex.Message.ToString();
+                string error = "SpeakTextSound error:" + ex.Message;
                 SYS_Library.LogClass.G_WriteLogFile(error);
             }
         }
@@ -1981,10 +1976,7 @@ namespace CallMode
         {
             CTreatMSG item = new CTreatMSG();
 
-            TableItem tableitem = new TableItem();
-            string strTableNO = string.Format("{0:X4}", nTableNO);
-
-            tableitem = GetTableItemFromList(nTableNO);
+            TableItem tableitem = GetTableItemFromList(nTableNO);
             if (null == tableitem)
             {
                 tableitem = new TableItem();
@@ -2022,7 +2014,7 @@ namespace CallMode
             lbMessage.Content = "";
 
             m_bHaveEv = true;
-            m_uTimes = (ushort)(10 - 1);
+            m_uTimes = 10 - 1;
         }
 
         void btRemoveMsg_Click(object sender, RoutedEventArgs e)

@@ -243,7 +243,6 @@ namespace CallMode
         {
             InitializeComponent();
             m_objLock = new object();
-            m_timeMouseDown = new DateTime();
             m_timeMouseDown = DateTime.Now;
 
             m_bVisible = false;
@@ -322,9 +321,7 @@ namespace CallMode
                     continue;
                 }
                 int nEnCount = GetAsciiCount(m_szStrMSG[i]);
-                int nCnCount = 0;
-
-                nCnCount = m_szStrMSG[i].Length - nEnCount;
+                int nCnCount = m_szStrMSG[i].Length - nEnCount;
 
                 if (0 == (nEnCount % 2))
                 {
@@ -416,8 +413,7 @@ namespace CallMode
                     m_nMSG[i] = count; // 记录信息的顺序
 
                     int nEnCount = GetAsciiCount(m_szStrMSG[i]);
-                    int nCnCount = 0;
-                    nCnCount = m_szStrMSG[i].Length - nEnCount;
+                    int nCnCount = m_szStrMSG[i].Length - nEnCount;
 
                     if (0 == (nEnCount % 2))
                     {
@@ -466,9 +462,7 @@ namespace CallMode
             lock (m_objLock)
             {
                 ClearData();
-                int n = 0;
-
-                n = m_nMSG[0];
+                int n = m_nMSG[0];
                 if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);
@@ -498,9 +492,7 @@ namespace CallMode
             {
 
                 ClearData();
-                int n = 0;
-
-                n = m_nMSG[1];
+                int n = m_nMSG[1];
                 if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);
@@ -520,9 +512,7 @@ namespace CallMode
             lock (m_objLock)
             {
                 ClearData();
-                int n = 0;
-
-                n = m_nMSG[2];
+                int n = m_nMSG[2];
                 if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);
@@ -543,9 +533,7 @@ namespace CallMode
             {
 
                 ClearData();
-                int n = 0;
-
-                n = m_nMSG[3];
+                int n = m_nMSG[3];
                 if (n < m_listMSG.Count && null != m_removeMsg)
                 {
                     m_removeMsg(m_listMSG[n].tableno);

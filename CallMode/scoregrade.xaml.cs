@@ -172,9 +172,7 @@ namespace CallMode
                 ntimemin = rel.ntimemax;
                 rel.strtime = rel.ntimemin.ToString() + " - " + rel.ntimemax.ToString();
                 m_strSql = string.Format("update  tb_grade set [ntimemin]={0}, [ntimemax]={1},[score]={2} where [id] ={3}", rel.ntimemin, rel.ntimemax, rel.score, rel.id);
-                if (m_io_db.exec_command(m_strSql))
-                {
-                }
+                m_io_db.exec_command(m_strSql);
             }
         }
         #region Buuton事件
@@ -199,7 +197,6 @@ namespace CallMode
             {
                 return;
             }
-            m_nSelectID = -1;
             m_nSelectID = rel.id;
             this.textBoxName.Text = rel.name;
             this.textBoxMinTime.Text = rel.ntimemin.ToString();
@@ -216,19 +213,19 @@ namespace CallMode
             DialogMessageBox dlg = new DialogMessageBox();
             try
             {
-                if ("" == this.textBoxName.Text.ToString() ||
-                    "" == this.textBoxMaxTime.Text.ToString() ||
-                    "" == this.textScore.Text.ToString() ||
-                    !IsNumber(this.textBoxMaxTime.Text.ToString()) ||
-                    !IsNumber(this.textScore.Text.ToString())
+                if ("" == this.textBoxName.Text ||
+                    "" == this.textBoxMaxTime.Text ||
+                    "" == this.textScore.Text ||
+                    !IsNumber(this.textBoxMaxTime.Text) ||
+                    !IsNumber(this.textScore.Text)
                     )
                 {
                     dlg.Show(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MSG_inputallinfo", m_DictionaryMessageBox).ToString(), XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("msg_dlgYes", m_DictionaryMessageBox).ToString());
                     return;
                 }
                 m_strSql = string.Format("insert into tb_grade([name],[ntimemax],[score]) values('{0}',{1},{2})",
-                     this.textBoxName.Text.ToString().Replace("'", "''"), this.textBoxMaxTime.Text.ToString(),
-                    this.textScore.Text.ToString()
+                     this.textBoxName.Text.Replace("'", "''"), this.textBoxMaxTime.Text,
+                    this.textScore.Text
                     );
                 if (m_io_db.exec_command(m_strSql))
                 {
@@ -239,7 +236,7 @@ namespace CallMode
                     dlg.Show(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("SET_SCORE_msgAddFail", m_DictionaryMessageBox).ToString(), XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("msg_dlgYes", m_DictionaryMessageBox).ToString());                  
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 m_nUtime = 1;
                 m_bRefresh = true;
@@ -255,11 +252,11 @@ namespace CallMode
                 return;
             }
             DialogMessageBox dlg = new DialogMessageBox();
-            if ("" == this.textBoxName.Text.ToString() ||
-                "" == this.textBoxMaxTime.Text.ToString() ||
-                "" == this.textScore.Text.ToString() ||
-                !IsNumber(this.textBoxMaxTime.Text.ToString()) ||
-                !IsNumber(this.textScore.Text.ToString())
+            if ("" == this.textBoxName.Text ||
+                "" == this.textBoxMaxTime.Text ||
+                "" == this.textScore.Text ||
+                !IsNumber(this.textBoxMaxTime.Text) ||
+                !IsNumber(this.textScore.Text)
                 )
             {
                 dlg.Show(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MSG_inputallinfo", m_DictionaryMessageBox).ToString(), XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("msg_dlgYes", m_DictionaryMessageBox).ToString());
@@ -268,8 +265,8 @@ namespace CallMode
             try
             {
                 m_strSql = string.Format("update  tb_grade set [name]='{0}',[ntimemax]={1},[score]={2} where [id] ={3}",
-                    this.textBoxName.Text.ToString().Replace("'", "''"), this.textBoxMaxTime.Text.ToString(),
-                    this.textScore.Text.ToString(), m_nSelectID
+                    this.textBoxName.Text.Replace("'", "''"), this.textBoxMaxTime.Text,
+                    this.textScore.Text, m_nSelectID
                     );
 
                 if (m_io_db.exec_command(m_strSql))
@@ -282,7 +279,7 @@ namespace CallMode
                     System.Windows.MessageBox.Show(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("SET_SCORE_msgEditFail", m_DictionaryMessageBox).ToString());
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 m_nUtime = 1;
                 m_bRefresh = true;
@@ -325,7 +322,7 @@ namespace CallMode
                     System.Windows.MessageBox.Show(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("SET_SCORE_msgDelFail", m_DictionaryMessageBox).ToString());
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 m_nUtime = 1;
                 m_bRefresh = true;
@@ -348,12 +345,12 @@ namespace CallMode
         private void OnbtSetReminderTime(object sender, RoutedEventArgs e)
         {
             DialogMessageBox dlg = new DialogMessageBox();
-            if ("" == textReminderTime.Text.ToString() || !IsNumber(textReminderTime.Text.ToString()))
+            if ("" == textReminderTime.Text || !IsNumber(textReminderTime.Text))
             {
                 dlg.Show(XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("MSG_inputallinfo", m_DictionaryMessageBox).ToString(), XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("msg_dlgYes", m_DictionaryMessageBox).ToString());
                 return;
             }
-            m_strSql = string.Format("update tb_sysparam set remindertime={0}", textReminderTime.Text.ToString());
+            m_strSql = string.Format("update tb_sysparam set remindertime={0}", textReminderTime.Text);
             m_io_db.exec_command(m_strSql);
             return;
         }

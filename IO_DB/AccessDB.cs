@@ -44,9 +44,8 @@ namespace IO_DB
                 m_con.Open();
                 m_cmd.Connection = m_con;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                string strErr = ex.Message.ToString();
                 return false;
             }
 

@@ -104,9 +104,9 @@ namespace MemberManager
             try
             {
                 string strXMLresPath = string.Format("{0}\\language\\MemberManager.zh.cn.xml", CSysCfg.GetModePath());
-                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage[0], (char)';');
+                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage[0], ';');
                 strXMLresPath = string.Format("{0}\\language\\MemberManager.en.us.xml", CSysCfg.GetModePath());
-                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage[1], (char)';');
+                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage[1], ';');
             }
             catch (Exception ex)
             {

@@ -102,11 +102,6 @@ namespace QueueMode
             m_datatbGrid.Columns.Add(new System.Data.DataColumn("msg", typeof(String)));
             m_datatbGrid.Columns.Add(new System.Data.DataColumn("msgtime", typeof(String)));
             m_datatbGrid.Columns.Add(new System.Data.DataColumn("msgdata", typeof(String)));
-
-            string sztime1,sztime2;
-
-            sztime1 = String.Format("{0:D4}-{1:D2}-{2:D2}",DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day-1);
-            sztime2 = String.Format("{0:D4}-{1:D2}-{2:D2}",DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day);
             m_strSql = "select top 10 msg,Format(a.msgtime,'yyyy-MM-dd HH:mm:SS') as msgtime,msgdata from tb_queuemessage as a "
                 + " order by a.msgtime desc";
             m_io_db.exec_sql(ref m_datatbGrid, m_strSql);
@@ -442,7 +437,7 @@ namespace QueueMode
             }
             catch (Exception ex)
             {
-                string strLogShow=string.Format("SpeakTextSound error:{0}",ex.Message.ToString());
+                string strLogShow=string.Format("SpeakTextSound error:{0}",ex.Message);
                 SYS_Library.LogClass.G_WriteLogFile(strLogShow);
             }
         }
@@ -462,7 +457,7 @@ namespace QueueMode
             }
             catch (Exception ex)
             {
-                string strLogShow = string.Format("SpeakTextSound error:{0}", ex.Message.ToString());
+                string strLogShow = string.Format("SpeakTextSound error:{0}", ex.Message);
                 SYS_Library.LogClass.G_WriteLogFile(strLogShow);
             }
 
@@ -492,8 +487,8 @@ namespace QueueMode
             uNumber = (UInt16)(pData[2] << 8 | pData[3]);
             cAddInfo = pData[4];
 
-            m_lbText = string.Format("{0}{1:D4}{2}{3:D2}{4}",m_szShowText[0].ToString(),uNumber,m_szShowText[1].ToString(),
-                                                             cAddInfo, m_szShowText[2].ToString());
+            m_lbText = string.Format("{0}{1:D4}{2}{3:D2}{4}",m_szShowText[0],uNumber,m_szShowText[1],
+                                                             cAddInfo, m_szShowText[2]);
 
 
             string szNumber;
@@ -506,13 +501,13 @@ namespace QueueMode
 
             if (1 == m_nLanguage)
             {
-                strSpeakText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0].ToString(), szNumber, m_szShowText[1].ToString(),
-                              szcAddInfo, m_szShowText[2].ToString());
+                strSpeakText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0], szNumber, m_szShowText[1],
+                              szcAddInfo, m_szShowText[2]);
             }
             else
             {
-                strSpeakText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0].ToString(), uNumber, m_szShowText[1].ToString(),
-                              cAddInfo, m_szShowText[2].ToString());
+                strSpeakText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0], uNumber, m_szShowText[1],
+                              cAddInfo, m_szShowText[2]);
             }
             m_uTimes = 1;
             m_bHaveEv = true;
@@ -569,8 +564,8 @@ namespace QueueMode
             uNumber = (UInt16)(pData[2] << 8 | pData[3]);
             cAddInfo = pData[4];
 
-            m_lbText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0].ToString(), uNumber, m_szShowText[1].ToString(),
-                                                             cAddInfo, m_szShowText[2].ToString());
+            m_lbText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0], uNumber, m_szShowText[1],
+                                                             cAddInfo, m_szShowText[2]);
 
 
             string szNumber;
@@ -583,13 +578,13 @@ namespace QueueMode
 
             if (1 == m_nLanguage)
             {
-                strSpeakText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0].ToString(), szNumber, m_szShowText[1].ToString(),
-                              szcAddInfo, m_szShowText[2].ToString());
+                strSpeakText = string.Format("{0}{1}{2}{3}{4}", m_szShowText[0], szNumber, m_szShowText[1],
+                              szcAddInfo, m_szShowText[2]);
             }
             else
             {
-                strSpeakText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0].ToString(), uNumber, m_szShowText[1].ToString(),
-                              cAddInfo, m_szShowText[2].ToString());
+                strSpeakText = string.Format("{0}{1:D4}{2}{3:D2}{4}", m_szShowText[0], uNumber, m_szShowText[1],
+                              cAddInfo, m_szShowText[2]);
             }
             m_uTimes = 1;
             m_bHaveEv = true;
@@ -623,7 +618,6 @@ namespace QueueMode
 
         public void OnHandleMsg(byte []pData,int nDataLen)
         {
-            string strSpeakText = "";
             if (nDataLen < 7)
             {
                 return;

@@ -21,7 +21,6 @@ namespace Restore
             {
                 m_szArgv[i] = e.Args[i];
             }
-            int nCount = e.Args.Length;
 
             //进入主窗口
             MainRun();

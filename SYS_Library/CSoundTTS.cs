@@ -41,7 +41,7 @@ namespace SYS_Library
             }
             catch (Exception ex)
             {
-                string error = "SpeakTextSound error:" + ex.Message.ToString();
+                string error = "SpeakTextSound error:" + ex.Message;
                 LogClass.G_WriteLogFile(error);
             }
         }

@@ -111,13 +111,13 @@ namespace TableManager
             try
             {
                 string strXMLresPath = string.Format("{0}\\language\\TableManager.zh.cn.xml", CSysCfg.GetModePath());
-                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath , m_strLanguageKeys, ref m_DictionaryLanguage[0], (char)';');
+                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath , m_strLanguageKeys, ref m_DictionaryLanguage[0], ';');
                 strXMLresPath = string.Format("{0}\\language\\TableManager.en.us.xml", CSysCfg.GetModePath());
-                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage[1], (char)';');
+                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage[1], ';');
                 strXMLresPath = string.Format("{0}\\language\\TableManager_h.zh.cn.xml", CSysCfg.GetModePath());
-                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage_h[0], (char)';');
+                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage_h[0], ';');
                 strXMLresPath = string.Format("{0}\\language\\TableManager_h.en.us.xml", CSysCfg.GetModePath());
-                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage_h[1], (char)';');
+                XmlToDictionary.XmlToDictionary.GetResourceFromXML(strXMLresPath, m_strLanguageKeys, ref m_DictionaryLanguage_h[1], ';');
              }
             catch (Exception ex )
             {
@@ -304,8 +304,8 @@ namespace TableManager
             }
 
             m_nTableID = data.id;
-            lbtablenumber.Content = data.tableno.ToString();
-            textTBname.Text = data.tablename.ToString();
+            lbtablenumber.Content = data.tableno;
+            textTBname.Text = data.tablename;
 
         }
         private void GetTableDataToList()
@@ -340,13 +340,11 @@ namespace TableManager
         public void InitTableDataC1999()
         {
            
-            for (int i = 1; i < 1+1*65535; i++)
+            for (int i = 1; i <= 65535; i++)
             {
                  m_strSql = string.Format("insert into tb_tabledata(id,tableno,tablename,memberid) values({0},{1},'{2:X4}',0)",i,i,i);
 
-                 bool bOp_result;
-
-                 bOp_result = m_io_db.exec_command(m_strSql);
+                 bool bOp_result = m_io_db.exec_command(m_strSql);
 
                  if (!bOp_result)
                  {
@@ -366,9 +364,7 @@ namespace TableManager
             {
                m_strSql = string.Format("insert into tb_tabledata(id,tableno,tablename,memberid) values({0},{1},'{2:D4}',0)",i,i,i);
 
-               bool bOp_result;
-
-                bOp_result = m_io_db.exec_command(m_strSql);
+                m_io_db.exec_command(m_strSql);
 
             }
         }
@@ -424,16 +420,15 @@ namespace TableManager
 
             Object obj = dgTableList.SelectedItem;
             DataItem_table data = obj as DataItem_table;
-            Int32 rowindex = dgTableList.SelectedIndex;
 
             if (data == null)
             {
                 return;
             }
 
-            m_nTableID = Convert.ToInt32(data.id.ToString());
-            lbtablenumber.Content = data.tableno.ToString();
-            textTBname.Text = data.tablename.ToString();
+            m_nTableID = Convert.ToInt32(data.id);
+            lbtablenumber.Content = data.tableno;
+            textTBname.Text = data.tablename;
 
             data.IsChecked = ! data.IsChecked;
             
@@ -479,7 +474,7 @@ namespace TableManager
                 if (item.IsChecked)
                 {
                     strSelectID += item.id.ToString();
-                    strSelectID += ","; ;
+                    strSelectID += ",";
                     bSelectEn = true;
                 }
             }
@@ -547,7 +542,7 @@ namespace TableManager
             }
             catch (Exception ex)
             {
-                String strErr = String.Format("{0}", ex.Message.ToString());
+                String strErr = String.Format("{0}", ex.Message);
                 LogClass.G_WriteLogFile(strErr);
             }
         }
@@ -571,7 +566,7 @@ namespace TableManager
             }
             catch (Exception ex)
             {
-                String strErr = String.Format("{0}", ex.Message.ToString());
+                String strErr = String.Format("{0}", ex.Message);
                 LogClass.G_WriteLogFile(strErr);
             }
         }
@@ -586,8 +581,8 @@ namespace TableManager
             {
                 if (item.IsChecked)
                 {
-                    strSelectID += item.id.ToString ();
-                    strSelectID += ","; ;
+                    strSelectID += item.id;
+                    strSelectID += ",";
                     bSelectEn = true;
                 }
             }
@@ -648,7 +643,7 @@ namespace TableManager
                 return;
             }
 
-            m_strSql = string.Format("update tb_tabledata set tablename='{0}' where id={1}",textTBname.Text.ToString().Replace("'", "''"),m_nTableID);
+            m_strSql = string.Format("update tb_tabledata set tablename='{0}' where id={1}",textTBname.Text.Replace("'", "''"),m_nTableID);
             if (m_io_db.exec_command(m_strSql))
             {
                 GetTableDataToList();

@@ -17,8 +17,7 @@ namespace XmlToDictionary
         public static object GetValuesFromDictionary(string strKey, Dictionary<string,object> dictionary)
         {
             object objValue=null;
-            string myKey = strKey;
-            dictionary.TryGetValue(myKey, out objValue);
+            dictionary.TryGetValue(strKey, out objValue);
             return objValue;
         }
 
