@@ -101,7 +101,7 @@ namespace CallManageSYS
 			{
 				string strFile = string.Format( "{0}\\res\\logo_64.jpg", CSysCfg.GetModePath() );
 				BitmapImage bImg = new BitmapImage();
-				StreamResourceInfo info = App.GetRemoteStream( new Uri( strFile, UriKind.Relative ) );
+				StreamResourceInfo info = new StreamResourceInfo( System.IO.File.OpenRead( strFile ), null );
 				bImg.BeginInit();
 				bImg.StreamSource = info.Stream;
 				bImg.EndInit();

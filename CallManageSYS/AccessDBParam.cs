@@ -116,9 +116,9 @@ namespace CallManageSYS
 		private void GetDBParam()
 		{
 			string strDefault = string.Format( "{0}\\CallManageSYS.mdb", CSysCfg.GetModePath() );
-			System.Text.StringBuilder temp = new System.Text.StringBuilder( 100 );
+			System.Text.StringBuilder temp = new System.Text.StringBuilder( 256 );
 
-			GetPrivateProfileString( "db", "accessfilename", strDefault, temp, 100, CSysCfg.GetINIPath() );
+			GetPrivateProfileString( "db", "accessfilename", strDefault, temp, 256, CSysCfg.GetINIPath() );
 			m_strDBFileName = temp.ToString();
 
 			textBoxfilename.Text = m_strDBFileName;

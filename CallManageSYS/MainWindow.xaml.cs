@@ -118,7 +118,7 @@ namespace CallManageSYS
         private void GetDBParam()
         {
             string strAccessFileName = string.Format("{0}\\CallManageSYS.mdb", CSysCfg.GetModePath());
-            System.Text.StringBuilder temp = new System.Text.StringBuilder(100);
+            System.Text.StringBuilder temp = new System.Text.StringBuilder(256);
             GetPrivateProfileString("db", "server", "", temp, 100, CSysCfg.GetINIPath());
             m_dbServer = temp.ToString();
             GetPrivateProfileString("db", "dbname", "", temp, 100, CSysCfg.GetINIPath());
@@ -129,7 +129,7 @@ namespace CallManageSYS
             m_dbPassword = temp.ToString();
             GetPrivateProfileString("db", "dbtype", "access", temp, 100, CSysCfg.GetINIPath());
             m_dbType = temp.ToString();
-            GetPrivateProfileString("db", "accessfilename", strAccessFileName, temp, 100, CSysCfg.GetINIPath());
+            GetPrivateProfileString("db", "accessfilename", strAccessFileName, temp, 256, CSysCfg.GetINIPath());
             m_dbAccessFileName = temp.ToString();
 
             GetPrivateProfileString("log", "level", "0", temp, 100, CSysCfg.GetINIPath());
@@ -584,6 +584,10 @@ namespace CallManageSYS
         /// <param name="e"></param>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            if (m_bExit)
+            {//菜单退出已确认并清理
+                return;
+            }
             bool bYesOrNo = true;
             try
             {
@@ -812,16 +816,18 @@ namespace CallManageSYS
                 object[] mdbPathArray = new object[2];
                 mdbPathArray[0] =string.Format("Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Jet OLEDB:Engine Type=5", m_dbAccessFileName);
                 mdbPathArray[1] =string.Format("Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Jet OLEDB:Engine Type=5", strTempDB);
+                File.Delete(strTempDB);     //上次遗留的临时文件会使压缩失败
                 object oJRO = Activator.CreateInstance(Type.GetTypeFromProgID("JRO.JetEngine"));
                 oJRO.GetType().InvokeMember("CompactDatabase", System.Reflection.BindingFlags.InvokeMethod, null, oJRO, mdbPathArray);
                 //拷贝临时文件覆盖源文件,然后删除临时文件
-                File.Delete(m_dbAccessFileName);
-                File.Move(strTempDB, m_dbAccessFileName);
+                File.Copy(strTempDB, m_dbAccessFileName, true);
+                File.Delete(strTempDB);
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(oJRO);
                 oJRO = null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogClass.G_WriteLogFile(string.Format("CompactAccessDB error:{0}", ex.Message));
             }
             
         }
@@ -871,9 +877,9 @@ namespace CallManageSYS
                             UnPackingData();
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        strBuffer = " [error]:" + strBuffer;
+                        strBuffer = " [error]:" + ex.Message;
                         m_log.WriteLogFile(strBuffer);
                     }
                     System.Array.Clear(m_szRecvByte, 0, BufferSIZE);
@@ -936,7 +942,7 @@ namespace CallManageSYS
                         {
                             for (int i = 0; i < nPackCount; i++)
                             {
-                                str += string.Format("{0:X2}", m_szRecvByte[i]);
+                                str += string.Format("{0:X2}", m_szPackData[i]);
                             }
                             m_log.WriteLogFile(str);
                         }

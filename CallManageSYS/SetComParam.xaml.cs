@@ -238,7 +238,7 @@ namespace CallManageSYS
 
             //从配置文件读取提示音播放文件
             string strFilePath = string.Format("{0}\\msg.wav", CSysCfg.GetModePath());
-            GetPrivateProfileString("speech", "soundfile", strFilePath, strName, 100, CSysCfg.GetINIPath());
+            GetPrivateProfileString("speech", "soundfile", strFilePath, strName, 256, CSysCfg.GetINIPath());
             m_strSoundFile = strName.ToString();
 
             //读取音量配置

@@ -206,13 +206,13 @@ namespace CallMode
         // 获取语音设置
         public void GetSpeechConfig()
         {
-            StringBuilder Value = new StringBuilder(100);
+            StringBuilder Value = new StringBuilder(256);
             GetPrivateProfileString("speech", "type", "", Value, 50, SYS_Library.CSysCfg.GetINIPath());
             if ("" != Value.ToString())
             {
                 m_nSpeechType = Convert.ToInt32(Value.ToString());
             }
-            GetPrivateProfileString("speech", "soundfile", "", Value, 100, SYS_Library.CSysCfg.GetINIPath());
+            GetPrivateProfileString("speech", "soundfile", "", Value, 256, SYS_Library.CSysCfg.GetINIPath());
             if ("" != Value.ToString())
             {
                 m_strSoundFile = Value.ToString();

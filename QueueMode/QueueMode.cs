@@ -188,7 +188,7 @@ namespace QueueMode
                 m_nSpeechType = Convert.ToInt32(sbGet.ToString());
             }
 
-            GetPrivateProfileString("speech", "soundfile", "", sbGet, 100, SYS_Library.CSysCfg.GetINIPath());
+            GetPrivateProfileString("speech", "soundfile", "", sbGet, 256, SYS_Library.CSysCfg.GetINIPath());
             if ("" != sbGet.ToString())
             {
                 m_strSoundFile = sbGet.ToString();
