@@ -749,7 +749,7 @@ namespace CallMode
             DateTime datetimeEndTime = Convert.ToDateTime(strEndTime);
 
             TimeSpan ts = datetimeEndTime - datetimeBeginTime;
-            strDifference = (ts.Hours * 60 * 60 + ts.Minutes * 60 + ts.Seconds).ToString();
+            strDifference = ((int)ts.TotalSeconds).ToString();
 
             return strDifference;
         }
@@ -986,7 +986,7 @@ namespace CallMode
                 DateTime datetimeBegin = Convert.ToDateTime(item.strbegintime);
 
                 TimeSpan ts = datetimeNow - datetimeBegin;
-                nSeconds = ts.Hours * 60 * 60 + ts.Minutes * 60 + ts.Seconds;
+                nSeconds = (int)ts.TotalSeconds;
 
                 item.strbtname = XmlToDictionary.XmlToDictionary.GetValuesFromDictionary("DG_Treat_btDetailed", m_dicLanguage).ToString();
 
@@ -1110,7 +1110,7 @@ namespace CallMode
             {
                 DateTime dateTime = Convert.ToDateTime(item.lastremindertime);
                 TimeSpan t = now - dateTime;
-                ntime = t.Hours * 60 * 60 + t.Minutes * 60 + t.Seconds;
+                ntime = (int)t.TotalSeconds;
 
                 if (m_nReminderTime < ntime && false == m_bHaveEv)
                 {
@@ -1594,11 +1594,11 @@ namespace CallMode
             strspText = m_szTextSound[0] + m_szTextSound[1] + m_szTextSound[2];
             item.strSoundText = strspText;
 
-            item.nEvent = bCommand;
+            item.nEvent = nKey;
             item.ntableno = ntableno;
 
             //  重复呼叫不处理
-            if (KEY5_COMMAND != bCommand && true == CheckMSG_ISINLIST(item))
+            if (KEY5_COMMAND != nKey && true == CheckMSG_ISINLIST(item))
             {
                 return;
             }

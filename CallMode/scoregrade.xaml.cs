@@ -47,8 +47,10 @@ namespace CallMode
         {
             m_nUtime = 0;//刷新时间
             m_bRefresh = false;
+            m_nSelectID = -1;//未选择
             m_dtGetDataTimer = new DispatcherTimer();
             m_dtGetDataTimer.Tick += new EventHandler(TimerTick);
+            this.Closed += new EventHandler(OnWindowClosed);
             m_dtGetDataTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);// 500ms         
             //数据统一处理
             m_listDataGrid = new List<CScore_Item>();
@@ -398,6 +400,11 @@ namespace CallMode
                     m_nUtime = m_nUtime + 1;
                 }
             }
+        }
+        //窗口关闭，停止定时器
+        private void OnWindowClosed(object sender, EventArgs e)
+        {
+            m_dtGetDataTimer.Stop();
         }
         #endregion
 
