@@ -545,6 +545,10 @@ namespace TableManager
                 String strErr = String.Format("{0}", ex.Message);
                 LogClass.G_WriteLogFile(strErr);
             }
+            finally
+            {
+                this.Dispatcher.Invoke(new Action(() => this.IsEnabled = true));
+            }
         }
 
         private void OnbtInitData(object sender, RoutedEventArgs e)
@@ -560,6 +564,7 @@ namespace TableManager
 
                 if (bShow)
                 {
+                    this.IsEnabled = false;     //初始化线程独占数据库连接，完成前禁止操作
                     new Thread(InitDataThread) { Name = "NoParameterThread" }.Start();
 
                 }
