@@ -129,11 +129,13 @@ namespace Restore
                     st.Read(byts, 0, byts.Length);
 
                     //将字节数组中的每一个元素按照指定的路径写入磁盘
-                    FileStream fsWriteFile = new FileStream(strCurWriteFile, FileMode.Create);
-                    BinaryWriter bWrite = new BinaryWriter(fsWriteFile);
-                    bWrite.Write(byts);
-                    bWrite.Close();
-                    fsWriteFile.Close();
+                    using (FileStream fsWriteFile = new FileStream(strCurWriteFile, FileMode.Create))
+                    {
+                        BinaryWriter bWrite = new BinaryWriter(fsWriteFile);
+                        bWrite.Write(byts);
+                        bWrite.Close();
+                        fsWriteFile.Close();
+                    }
                 }
             
             
@@ -153,7 +155,7 @@ namespace Restore
             // DB Path = "D:\callmanagesys\CallManageSYS.mdb"
             string strSettingIni = m_strModePath + "\\CallManageSYS.ini";
             string strDBName="";
-            if ("" != m_strDBFileName)
+            if (!string.IsNullOrEmpty(m_strDBFileName))
             {
                 strDBName = m_strModePath + "\\" + m_strDBFileName;
 
@@ -161,7 +163,7 @@ namespace Restore
 
             }
             else {
-                m_strDBFileName = m_strModePath+"CallManageSYS.mdb";
+                strDBName = m_strModePath + "\\CallManageSYS.mdb";
             
             }
 
