@@ -19,7 +19,7 @@ namespace SYS_Library
             {//如果fileName指定的文件已经存在,则删除之
                 File.Delete(targetFilePath);
             }
-            using (ResourceWriter resourceWriter = new ResourceWriter(targetFilePath))
+            using (ResourceWriter resourceWriter = new ResourceWriter(new FileStream(targetFilePath, overwrite ? FileMode.Create : FileMode.CreateNew)))
             {//新建资源文件
                 foreach (var keyValuePairs in objCollection)
                 {
